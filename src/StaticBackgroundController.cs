@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class StaticBackgroundController : MonoBehaviour {
+
+	private tk2dSprite bg;
+
+	void Awake () {
+		bg = GetComponent<tk2dSprite>();
+		// World 0 uses an underscore in its sky sprite name while the others use a hyphen.
+		string suffix = ( (int) ProgressModel.CurrentWorld == 0 ) ? "-level_sky" : "-level-sky" ;
+		bg.SetSprite( ProgressModel.CurrentWorld.ToString().ToLower() + suffix );
+	}
+}
