@@ -307,6 +307,14 @@ using UnityEngine;
             return FlagBearers[mountain][medal];
 		}
 
+		/// <summary>
+		/// True once the mountain's flag bearers have been loaded.
+		/// </summary>
+		public static bool HasLoadedData(Mountain mountain)
+		{
+			return FlagBearers != null && FlagBearers.ContainsKey(mountain);
+		}
+
 		public static float GetFlagBearerTime(Mountain mountain, Medal medal)
 		{
 			if(Records == null)

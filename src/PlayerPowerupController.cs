@@ -11,7 +11,8 @@ public enum PowerupType {
 	Doubler, 
 	Skull, 
 	Cat,
-	Coins
+	Coins,
+	FreeSpin
 }
 
 

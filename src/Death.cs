@@ -1,0 +1,9 @@
+/// <summary>
+/// What killed the rider.
+/// </summary>
+public enum Death
+{
+	HitHead,
+	Deathpoint,
+	BoxCollision
+}

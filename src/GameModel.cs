@@ -1,0 +1,6 @@
+/// <summary>
+/// Made once at boot; holds nothing yet.
+/// </summary>
+public class GameModel
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The music loops.
+/// </summary>
+public enum Music
+{
+	Disco_Loop
+}

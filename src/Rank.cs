@@ -1,0 +1,14 @@
+/// <summary>
+/// A place on a mountain's leaderboard.
+/// </summary>
+public class Rank
+{
+	public int rank;
+	public Mountain mountain;
+
+	public Rank(int Rank, Mountain M)
+	{
+		rank = Rank;
+		mountain = M;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>SHELL (issue 6).</summary>
+public class SpineOptimiser : MonoBehaviour
+{
+}

@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts on a fresh engine: no objects, time at zero, its own PlayerPrefs file, the
+/// stand-ins cleared, the game server stand-in reachable through the host override. Game code must
+/// not have logged an exception by the end.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	static GameServer.Server _server;
+	protected readonly string PrefsPath = Path.GetTempFileName();
+
+	protected static GameServer.Server Server
+	{
+		get
+		{
+			if(_server == null)
+			{
+				var probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+				_server = new GameServer.Server(port);
+				_server.Start();
+			}
+			return _server;
+		}
+	}
+
+	protected GameTest()
+	{
+		File.Delete(PrefsPath);
+		PlayerPrefs.Path = PrefsPath;
+		WWW.HostOverride = "127.0.0.1:" + Server.Port;
+		UnityEngine.Debug.Quiet = true;
+		Host.Reset();
+		Soomla.Store.SoomlaStore.Reset();
+		GooglePlayGames.PlayGamesPlatform.Reset();
+		UnityEngine.Advertisements.Advertisement.Reset();
+		Everyplay.Reset();
+		GoogleAnalytics.Reset();
+		InstagramShare.Reset();
+		SetStatic(typeof(BootSequence), "_hasBooted", false);
+	}
+
+	public virtual void Dispose()
+	{
+		Assert.Empty(Host.Errors);
+		File.Delete(PrefsPath);
+	}
+
+	protected static void SetStatic(Type type, string field, object value)
+	{
+		type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+	}
+
+	/// <summary>A new inactive object with the component, under the parent if one is given.</summary>
+	protected static T Make<T>(string name = null, GameObject parent = null) where T : Component
+	{
+		var go = new GameObject(name ?? typeof(T).Name);
+		if(parent != null) go.transform.parent = parent.transform;
+		else go.SetActive(false);
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>Boots through the start's objects until the first scene is loaded.</summary>
+	protected static void Boot()
+	{
+		BootScene.Build();
+		Assert.True(Host.StepUntil(() => Application.loadedLevelName == "Stable", 10f));
+	}
+}
