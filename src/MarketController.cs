@@ -240,12 +240,10 @@ public class MarketController : MonoBehaviour
 		PlayerModel.UpdateSkin(skin,_marketModel.GetShoppingListTotal());
 		PlayerService.SavePlayerData(PlayerModel.id,false);
 		Sound.PlayFX(FX.CashRegister,1,false);
-		// ResetMarket replaces the market model, so the total dispatched below is that of the new,
-		// empty list.
-		ResetMarket();
 
 		ON_SKIN_UPDATED.Dispatch(PlayerModel.skin);
 		ON_TRANSACTION_COMPLETE.Dispatch(_marketModel.GetShoppingListTotal());
+		ResetMarket();
 	}
 
 	/// <summary>
