@@ -1,12 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class PlayerProfileService
 {
 	private const string PLAYER_DATA 	= "DATA3";
 	private const string GHOSTS_PATH 	= "GHOST3";
 	
-	static JSONObject PlayerDatas;
+	protected static JSONObject PlayerDatas;
 	static JSONObject GhostDatas; // Ghosts local save file
 	
 	public static PlayerModel PlayerObj;
@@ -31,17 +32,52 @@ public class PlayerProfileService
 		if( PlayerPrefs.GetString(PLAYER_DATA).Length == 0 ) PlayerPrefs.SetString(PLAYER_DATA, EmptyPlayerData);
 		if( PlayerPrefs.GetString(GHOSTS_PATH).Length == 0) PlayerPrefs.SetString( GHOSTS_PATH, EmptyPlayerData );
 		
-		PlayerDatas = new JSONObject();
+		PlayerDatas = new JSONObject( PlayerPrefs.GetString(PLAYER_DATA), false );
 		GhostDatas = new JSONObject( PlayerPrefs.GetString(GHOSTS_PATH), false );
 	}
 	
 	
 	public static void SelectPlayer(int ID)
 	{
+		PlayerObj = new PlayerModel( PlayerDatas.GetField( ID.ToString() ) );
 	}
 	
+	/// <summary>
+	/// A racer without a server id yet gets a negative id below -3 (-1 to -3 are the flag bearers);
+	/// it owns the skin it starts with.
+	/// </summary>
 	public static void CreateNewPlayer(string RiderName, string YakName, Country Nationality, List<YakSkinItem> Skin, Dictionary<YakSkinItemClass, UnityEngine.Color> Cols)
 	{
+		int ID = -4;
+		foreach(int id in GetPlayerIDs())
+		{
+			if(id <= ID) ID = id - 1;
+		}
+		
+		JSONObject data = NewPlayerData( ID, RiderName, YakName, Nationality, Skin, Cols );
+		data.AddField( "owned", ItemsToString(Skin) );
+		AddNewPlayer( ID, data );
+	}
+	
+	/// <summary>
+	/// A racer's look, every field as text, as it is stored locally and on the server: nationality
+	/// as its number, skin as "1,41", each colour under its class as "r,g,b,a".
+	/// </summary>
+	protected static JSONObject NewPlayerData(int ID, string RiderName, string YakName, Country Nationality, List<YakSkinItem> Skin, Dictionary<YakSkinItemClass, Color> Cols)
+	{
+		JSONObject data = new JSONObject();
+		data.AddField( "id", ID );
+		data.AddField( "ridername", RiderName );
+		data.AddField( "yakname", YakName );
+		data.AddField( "nationality", ((int)Nationality).ToString() );
+		data.AddField( "skin", ItemsToString(Skin) );
+		
+		foreach(KeyValuePair<YakSkinItemClass, Color> c in Cols)
+		{
+			data.AddField( c.Key.ToString(), string.Format( CultureInfo.InvariantCulture, "{0},{1},{2},{3}", c.Value.r, c.Value.g, c.Value.b, c.Value.a ) );
+		}
+		
+		return data;
 	}
 
 	public static void AddLocalPlayer(float ID, string data )
@@ -136,9 +172,26 @@ public class PlayerProfileService
 	//-------------------------------------------------------
 	//--- HELPERS
 	//-------------------------------------------------------
-	private static void SavePlayerData()
+	public static void SavePlayerData()
 	{
 		PlayerPrefs.SetString( PLAYER_DATA,PlayerDatas.print(false) );
+	}
+	
+	public static string ItemsToString(List<YakSkinItem> items)
+	{
+		return string.Join( ",", items.ConvertAll( i => ((int)i).ToString() ).ToArray() );
+	}
+	
+	public static List<YakSkinItem> ToItems(string text)
+	{
+		List<YakSkinItem> result = new List<YakSkinItem>();
+		
+		foreach(string i in text.Split( new char[]{','}, System.StringSplitOptions.RemoveEmptyEntries ))
+		{
+			result.Add( (YakSkinItem)int.Parse(i) );
+		}
+		
+		return result;
 	}
 	
 	public static List<int> GetPlayerIDs()

@@ -1,0 +1,276 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Notes what a signal dispatched, under its object's name.</summary>
+public class RacerProbe : MonoBehaviour
+{
+	public static List<string> Log = new List<string>();
+	void Note(object v) { Log.Add(name + (v is PlayerObj p ? p.id : v)); }
+}
+
+public class RacerTests : GameTest
+{
+	static readonly Color Hair = new Color(0.1f, 0.2f, 0.3f, 1f);
+
+	static Dictionary<YakSkinItemClass, Color> Cols() => new Dictionary<YakSkinItemClass, Color> {
+		[YakSkinItemClass.PlayerHair] = Hair, [YakSkinItemClass.PlayerSkin] = Color.white,
+		[YakSkinItemClass.YakFur] = Color.black, [YakSkinItemClass.YakBones] = Color.white };
+
+	static List<YakSkinItem> Skin() => new List<YakSkinItem> { YakSkinItem.PlayerHead_Default, YakSkinItem.PlayerEyes_Default };
+
+	static void Listen(Signal s, string label)
+	{
+		var go = GameObject.Find(label) ?? Make<RacerProbe>(label).gameObject;
+		go.SetActive(true);
+		s.Add(go, "Note");
+	}
+
+	/// <summary>A new start (prefs read again, service built anew); wiped first: another device.</summary>
+	void Restart(bool wipe = false)
+	{
+		if(wipe) File.Delete(PrefsPath);
+		PlayerPrefs.Reload();
+		new PlayerService();
+	}
+
+	/// <summary>Creates a racer and registers it as the finish panel does; answers the id assigned.</summary>
+	static int Register(string rider)
+	{
+		PlayerService.CreateNewPlayer(rider, "Yak", Country.Norway, Skin(), Cols());
+		RacerProbe.Log.Clear();
+		Listen(PlayerService.ON_PLAYER_CREATED_START, "start");
+		Listen(PlayerService.ON_PLAYER_CREATED, "created");
+		Listen(PlayerService.ON_PLAYER_ID_ASSIGNED, "id");
+		Coroutiner.StartCoroutine(PlayerService.AssignLocalPlayerID(PlayerModel.riderName, PlayerModel.yakName, PlayerModel.nationality, PlayerModel.skin, PlayerModel.colors));
+		Assert.True(Host.StepUntil(() => RacerProbe.Log.Count == 3, 10f));
+		string id = RacerProbe.Log[2].Substring(2);
+		Assert.Equal(new[] { "start", "created" + id, "id" + id }, RacerProbe.Log);
+		return int.Parse(id);
+	}
+
+	static ClickButton Button(string name, GameObject parent, float y)
+	{
+		var b = Make<ClickButton>(name, parent);
+		b.gameObject.AddComponent<BoxCollider2D>();
+		b.transform.position = new Vector3(300, y, 0);
+		return b;
+	}
+
+	static void Input()
+	{
+		Loading.isShowing = false;
+		var cam = Make<Camera>("Camera");
+		var input = Make<InputManager>("Input");
+		Host.Set(input, "cam", cam);
+		Host.Set(input, "Layer", (LayerMask)(-1));
+		cam.gameObject.SetActive(true);
+		input.gameObject.SetActive(true);
+	}
+
+	[Fact]
+	public void ACreatedRacerIsStoredSelectedAndKeptAfterARestart()
+	{
+		Restart();
+		PlayerService.CreateNewPlayer("Ann", "Bo", Country.Spain, Skin(), Cols());
+		int ann = PlayerModel.id;
+		Assert.True(ann < -3 && PlayerModel.initiated);
+		Assert.Same(PlayerModel.instance, PlayerProfileService.PlayerObj);
+		PlayerModel.AddCoins(40);
+		PlayerModel.HasSetNewRecord(Mountain.Eagle, 50f);
+		PlayerModel.AddDeath(Death.HitHead);
+		PlayerModel.AddDeath(Death.HitHead);
+		PlayerModel.AddDeath(Death.BoxCollision);
+		PlayerModel.OnGameComplete(2);
+		PlayerService.CreateNewPlayer("Cy", "Di", Country.Italy, new List<YakSkinItem>(), Cols());
+		Assert.Equal((ann - 1, 0), (PlayerModel.id, PlayerModel.coins));
+
+		Restart();
+		Assert.Equal(new[] { ann, ann - 1 }, PlayerService.GetPlayerIDs());
+		PlayerService.SelectPlayer(ann);
+		Assert.Equal((ann, "Ann", "Bo", Country.Spain), (PlayerModel.id, PlayerModel.riderName, PlayerModel.yakName, PlayerModel.nationality));
+		Assert.Equal(Skin(), PlayerModel.skin);
+		Assert.True(PlayerModel.OwnsItem(YakSkinItem.PlayerEyes_Default));
+		Assert.Equal((Hair, Hair, Color.black), (PlayerModel.hairColor, PlayerModel.colors[YakSkinItemClass.PlayerHair], PlayerModel.furColor));
+		Assert.Equal((40, 50f, 2, 3, 2), (PlayerModel.coins, PlayerModel.GetRecord(Mountain.Eagle), PlayerModel.PlayerDeaths(Death.HitHead), PlayerModel.TotalDeaths(), PlayerModel.HasSeenEnding));
+	}
+
+	[Fact]
+	public void ChoosingASwatchShowsAndReportsItsColour()
+	{
+		Input();
+		var swatch = Make<SwatchView>("Swatch");
+		swatch.gameObject.AddComponent<BoxCollider2D>();
+		foreach(string f in new[] { "BorderSprite", "BorderShadowSprite", "SwatchSprite", "SwatchShadow" })
+			Host.Set(swatch, f, Make<tk2dSprite>(f, swatch.gameObject));
+		Host.Prefab(swatch.gameObject);
+		var swatches = Make<SwatchController>("Swatches");
+		Host.Set(swatches, "SwatchPrefab", swatch);
+		Host.Set(swatches, "SwatchColors", new[] { Color.black, Hair });
+		var indicator = Make<ColorIndicator>("Indicator");
+		var sprite = indicator.gameObject.AddComponent<tk2dSprite>();
+		Host.Set(indicator, "Swatches", swatches);
+		RacerProbe.Log.Clear();
+		Listen(ColorIndicator.ON_COLOR_UPDATE, "colour");
+		swatches.gameObject.SetActive(true);
+		indicator.gameObject.SetActive(true);
+		Host.Step(2);
+		Assert.Equal(Color.black, sprite.color);
+
+		Host.Tap(GameObject.Find("Swatch Item 1"));
+		Assert.Equal(Hair, sprite.color);
+		Assert.Equal(new[] { "colour" + Color.black, "colour" + Hair }, RacerProbe.Log);
+	}
+
+	[Fact]
+	public void TheListShowsARowPerRacerAndChoosingAnotherSelectsIt()
+	{
+		Restart();
+		PlayerService.CreateNewPlayer("Ann", "Bo", Country.Spain, Skin(), Cols());
+		int ann = PlayerModel.id;
+		PlayerService.CreateNewPlayer("Cy", "Di", Country.Italy, Skin(), Cols());
+		Input();
+		Make<SceneManager>().gameObject.SetActive(true);
+
+		var row = Make<DemoPlayerSelectView>("Row");
+		row.gameObject.AddComponent<tk2dSprite>();
+		row.gameObject.AddComponent<ClickButton>();
+		row.gameObject.AddComponent<BoxCollider2D>();
+		var flag = Make<CountryIndicatorView>("Flag", row.gameObject);
+		Host.Set(flag, "FlagSprite", flag.gameObject.AddComponent<tk2dSprite>());
+		Host.Set(row, "NameField", Make<tk2dTextMesh>("Name", row.gameObject));
+		Host.Set(row, "CountryView", flag);
+		Host.Set(row, "SpineSkin", Make<SkeletonAnimation>("Head", row.gameObject).gameObject.AddComponent<SpineSkinController>());
+		Host.Prefab(row.gameObject);
+
+		var boot = Make<DemoBootController>("DemoBoot");
+		var list = Make<DemoPlayerSelectController>("List", boot.gameObject);
+		Host.Set(list, "PlayerPrefab", row);
+		Host.Set(list, "ScrollArea", list.gameObject.AddComponent<tk2dUIScrollableArea>());
+		Host.Set(list, "ContentContainer", new GameObject("Content"));
+		Host.Set(list, "CloseButton", Button("Close", list.gameObject, 0));
+		Host.Set(list, "AddRacerButton", Button("Add", list.gameObject, -100));
+		Host.Set(boot, "SelectButton", Button("Select", boot.gameObject, 200));
+		Host.Set(boot, "CreateButton", Button("Create", boot.gameObject, 300));
+		Host.Set(boot, "CloseButton", Button("CloseList", boot.gameObject, 400));
+		Host.Set(boot, "PlayerSelectPanel", list.gameObject);
+		boot.gameObject.SetActive(true);
+		Host.Tap(GameObject.Find("Select"));
+		Host.Step(2);
+
+		Assert.Null(GameObject.Find("PlayerObj Item 2"));
+		var them = GameObject.Find("PlayerObj Item 0");
+		var you = GameObject.Find("PlayerObj Item 1");
+		Assert.Equal("Ann + Bo", them.GetComponentInChildren<tk2dTextMesh>().text);
+		Assert.Equal("Italy", you.transform.Find("Flag").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Equal("leaderboard_plaque_you", you.GetComponent<tk2dSprite>().CurrentSprite.name);
+
+		Host.Tap(you);
+		Assert.Equal(ann - 1, PlayerModel.id);
+		Host.Tap(them);
+		Assert.Equal((ann, "Ann"), (PlayerModel.id, PlayerModel.riderName));
+		Assert.True(Host.StepUntil(() => Application.loadedLevelName == "Stable", 2f));
+	}
+
+	[Fact]
+	public void RegisteringKeepsTheRacerUnderTheServerIdAndAFailureAnswersZero()
+	{
+		Restart();
+		int id = Register("Eve");
+		Assert.True(id > 0);
+		Assert.Equal(new[] { id }, PlayerService.GetPlayerIDs());
+		PlayerService.SelectPlayer(id);
+		PlayerModel.AddCoins(9);
+		Restart();
+		PlayerService.SelectPlayer(id);
+		Assert.Equal(("Eve", 9), (PlayerModel.riderName, PlayerModel.coins));
+
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string host = WWW.HostOverride;
+		WWW.HostOverride = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		try { Assert.Equal(0, Register("Fay")); }
+		finally { WWW.HostOverride = host; }
+		Assert.Equal(new[] { id, -4 }, PlayerService.GetPlayerIDs());
+	}
+
+	[Fact]
+	public void SavePlayerDataNotifiesOnlyWhenAskedAndReachesTheServer()
+	{
+		Restart();
+		int id = Register("Gil");
+		PlayerService.SelectPlayer(id);
+		var worn = new List<YakSkinItem> { YakSkinItem.Item104, YakSkinItem.Item108 };
+		PlayerModel.UpdateSkin(worn, 0);
+		RacerProbe.Log.Clear();
+		Listen(PlayerService.ON_PLAYER_UPDATE_START, "start");
+		Listen(PlayerService.ON_PLAYER_UPDATED, "updated");
+		PlayerService.SavePlayerData(id, false);
+		Host.StepSeconds(0.5f);
+		Assert.Empty(RacerProbe.Log);
+
+		PlayerService.SavePlayerData(id, true);
+		Assert.True(Host.StepUntil(() => RacerProbe.Log.Count == 2, 10f));
+		Assert.Equal(new[] { "start", "updatedTrue" }, RacerProbe.Log);
+
+		Restart(true);
+		PlayerService.GetPlayers(new List<int> { id });
+		Assert.True(Host.StepUntil(() => PlayerService.isCached(id), 10f));
+		Assert.Equal(worn, PlayerService.GetSkin(id));
+
+		// Not registered yet: stored locally only, and the market may still leave.
+		PlayerService.CreateNewPlayer("Hal", "Yak", Country.France, Skin(), Cols());
+		RacerProbe.Log.Clear();
+		PlayerService.SavePlayerData(PlayerModel.id, true);
+		Assert.True(Host.StepUntil(() => RacerProbe.Log.Count == 2, 10f));
+		Assert.Equal(new[] { "start", "updatedTrue" }, RacerProbe.Log);
+	}
+
+	[Fact]
+	public void GetPlayersCachesRivalsFromTheServer()
+	{
+		Restart();
+		int ann = Register("Ann"), ben = Register("Ben");
+		Restart(true);
+		RacerProbe.Log.Clear();
+		Listen(PlayerService.ON_PLAYER_REQUEST_QUEUE_STARTED, "started");
+		Listen(PlayerService.ON_PLAYER_REQUEST_QUEUE_COMPLETED, "completed");
+		PlayerService.GetPlayers(new List<int> { ann, ben, 999999 });
+		Assert.True(Host.StepUntil(() => RacerProbe.Log.Count == 2, 10f));
+		Host.Step(5);
+		Assert.Equal(new[] { "started", "completed" }, RacerProbe.Log);
+		Assert.True(PlayerService.isCached(ann) && PlayerService.isCached(ben));
+		Assert.False(PlayerService.isCached(999999));
+		Assert.Equal(("Ben", "Yak", Country.Norway), (PlayerService.GetRiderName(ben), PlayerService.GetYakName(ben), PlayerService.GetNationality(ben)));
+		Assert.Equal(Skin(), PlayerService.GetSkin(ann));
+		Assert.Equal((Hair, Color.black), (PlayerService.GetHairColor(ann), PlayerService.GetFurColor(ann)));
+	}
+
+	[Fact]
+	public void CoinsSkinCostAndRecords()
+	{
+		Restart();
+		PlayerService.CreateNewPlayer("Ivy", "Jo", Country.Mongolia, Skin(), Cols());
+		RacerProbe.Log.Clear();
+		Listen(PlayerModel.ON_COINS_INCREASED, "coins");
+		PlayerModel.AddCoins(50);
+		PlayerModel.AddCoins(25);
+		Assert.Equal(new[] { "coins50", "coins25" }, RacerProbe.Log);
+
+		PlayerModel.UpdateSkin(new List<YakSkinItem> { YakSkinItem.PlayerHead_Default, YakSkinItem.Item104 }, 30);
+		Assert.Equal(45, PlayerModel.coins);
+		Assert.True(PlayerModel.OwnsItem(YakSkinItem.Item104) && PlayerModel.OwnsItem(YakSkinItem.PlayerEyes_Default) && !PlayerModel.OwnsItem(YakSkinItem.Item108));
+		Assert.Equal(new[] { YakSkinItem.PlayerHead_Default, YakSkinItem.Item104 }, PlayerModel.skin);
+
+		Assert.Equal(0f, PlayerModel.GetRecord(Mountain.Elk));
+		Assert.Equal(new[] { true, false, false }, new[] { 50f, 55f, 50f }.Select(t => PlayerModel.HasSetNewRecord(Mountain.Elk, t)));
+		Assert.Equal(50f, PlayerModel.GetRecord(Mountain.Elk));
+		Assert.True(PlayerModel.HasSetNewRecord(Mountain.Elk, 45f));
+		Assert.Equal(45f, PlayerModel.GetRecord(Mountain.Elk));
+	}
+}
