@@ -1,7 +1,20 @@
 using UnityEngine;
 
-/// <summary>SHELL (issue 6).</summary>
+/// <summary>
+/// The camera that shows the race.
+/// </summary>
 public class PlayCamera : MonoBehaviour
 {
-	public static bool IsObjectOnCamera(Transform t) { return false; }
+	private static Camera _camera;
+
+	void Awake()
+	{
+		_camera = GetComponent<Camera>();
+	}
+
+	public static bool IsObjectOnCamera(Transform t)
+	{
+		Vector3 p = _camera.WorldToViewportPoint(t.position);
+		return p.x >= 0 && p.x <= 1 && p.y >= 0 && p.y <= 1;
+	}
 }

@@ -25,4 +25,5 @@ public class PlayerModel
 	public static void OnGameComplete(int state) { }
 	public static int PlayerDeaths(Death d) { return 0; }
 	public static int TotalDeaths() { return 0; }
+	public static void AddDeath(Death d) { }
 }

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>SHELL (issue 6).</summary>
+/// <summary>
+/// Added to the start's Spine characters; it does nothing itself.
+/// </summary>
 public class SpineOptimiser : MonoBehaviour
 {
 }
