@@ -64,7 +64,10 @@ public class RaceScene
 	public RaceScene()
 	{
 		ProgressModel.CurrentMountain = Mountain.Tutorial;
-		PlayerModel.instance = null;
+		new PlayerService();
+		PlayerService.CreateNewPlayer("Rider", "Yak", Country.Norway, new List<YakSkinItem>(), new Dictionary<YakSkinItemClass, Color> {
+			[YakSkinItemClass.PlayerHair] = Color.white, [YakSkinItemClass.PlayerSkin] = Color.white,
+			[YakSkinItemClass.YakFur] = Color.white, [YakSkinItemClass.YakBones] = Color.white });
 		Charge.ChargeEnabled = false;
 		Host.Resources["GrassBackground"] = Host.Prefab(new GameObject("GrassBackground"));
 		var terrain = new GameObject("Terrain");
@@ -102,7 +105,8 @@ public class RaceScene
 		foreach(string part in new[] { "Player", "Yak" })
 		{
 			Rigidbody2D b = Add<Rigidbody2D>(part, Crash.gameObject);
-			b.gameObject.AddComponent<MeshRenderer>().enabled = false;
+			b.gameObject.AddComponent<SkeletonAnimation>().GetComponent<Renderer>().enabled = false;
+			b.gameObject.AddComponent<SpineSkinController>();
 			Host.Set(Crash, part, b.gameObject);
 		}
 		GameController game = Add<GameController>("GameController");
@@ -271,6 +275,7 @@ public class RaceTests : GameTest
 		s.Tap();
 		Host.Trigger(s.Rider.gameObject, s.Level("Finish"));
 		Assert.Equal(3, ((YakController.Stats)Assert.Single(stats.Got)).wipeouts);
+		Assert.Equal((1, 1, 1, 3), (PlayerModel.PlayerDeaths(Death.BoxCollision), PlayerModel.PlayerDeaths(Death.HitHead), PlayerModel.PlayerDeaths(Death.Deathpoint), PlayerModel.TotalDeaths()));
 	}
 
 	[Fact]
