@@ -7,14 +7,21 @@ public class BootTests : GameTest
 	[Fact]
 	public void BootingLoadsStableWithServicesAndModelsSetUp()
 	{
+		new PlayerService();
+		PlayerService.CreateNewPlayer("Ann", "Bo", Country.Spain, new List<YakSkinItem>(), new Dictionary<YakSkinItemClass, Color> {
+			[YakSkinItemClass.PlayerHair] = Color.white, [YakSkinItemClass.PlayerSkin] = Color.white,
+			[YakSkinItemClass.YakFur] = Color.white, [YakSkinItemClass.YakBones] = Color.white });
+		int stored = PlayerModel.id;
+		PlayerPrefs.Reload();
+
 		Boot();
 
 		Assert.Equal("Stable", Application.loadedLevelName);
 		Assert.Equal("1x", tk2dSystem.CurrentPlatform);
 		Assert.Equal(44.3808f, FlagBearerModel.GetFlagBearerTime(Mountain.Eagle, Medal.Gold));
-		Assert.NotEmpty(MarketConstants.GetCurrencies());
-		Assert.NotNull(PlayerService.GetPlayerIDs());
-		Assert.NotNull(GameObject.Find("Persistants(Clone)") ?? GameObject.Find("Persistants"));
+		Assert.Equal(750, MarketConstants.GetCurrencies()["com.lorranor.yak.coins1"].coins);
+		Assert.Equal(new List<int> { stored }, PlayerService.GetPlayerIDs());
 		Assert.NotNull(GameObject.Find("SceneManager(Clone)"));
+		Assert.NotNull(GameObject.Find("Persistants"));
 	}
 }
