@@ -205,7 +205,7 @@ public class RacerTests : GameTest
 		Restart();
 		int id = Register("Gil");
 		PlayerService.SelectPlayer(id);
-		var worn = new List<YakSkinItem> { YakSkinItem.Item104, YakSkinItem.Item108 };
+		var worn = new List<YakSkinItem> { YakSkinItem.PlayerHat_Tiara, YakSkinItem.PlayerHat_Cowboy };
 		PlayerModel.UpdateSkin(worn, 0);
 		RacerProbe.Log.Clear();
 		Listen(PlayerService.ON_PLAYER_UPDATE_START, "start");
@@ -262,10 +262,10 @@ public class RacerTests : GameTest
 		PlayerModel.AddCoins(25);
 		Assert.Equal(new[] { "coins50", "coins25" }, RacerProbe.Log);
 
-		PlayerModel.UpdateSkin(new List<YakSkinItem> { YakSkinItem.PlayerHead_Default, YakSkinItem.Item104 }, 30);
+		PlayerModel.UpdateSkin(new List<YakSkinItem> { YakSkinItem.PlayerHead_Default, YakSkinItem.PlayerHat_Tiara }, 30);
 		Assert.Equal(45, PlayerModel.coins);
-		Assert.True(PlayerModel.OwnsItem(YakSkinItem.Item104) && PlayerModel.OwnsItem(YakSkinItem.PlayerEyes_Default) && !PlayerModel.OwnsItem(YakSkinItem.Item108));
-		Assert.Equal(new[] { YakSkinItem.PlayerHead_Default, YakSkinItem.Item104 }, PlayerModel.skin);
+		Assert.True(PlayerModel.OwnsItem(YakSkinItem.PlayerHat_Tiara) && PlayerModel.OwnsItem(YakSkinItem.PlayerEyes_Default) && !PlayerModel.OwnsItem(YakSkinItem.PlayerHat_Cowboy));
+		Assert.Equal(new[] { YakSkinItem.PlayerHead_Default, YakSkinItem.PlayerHat_Tiara }, PlayerModel.skin);
 
 		Assert.Equal(0f, PlayerModel.GetRecord(Mountain.Elk));
 		Assert.Equal(new[] { true, false, false }, new[] { 50f, 55f, 50f }.Select(t => PlayerModel.HasSetNewRecord(Mountain.Elk, t)));

@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+using static YakSkinItem;
+using static YakSkinItemClass;
+
+/// <summary>
+/// The shop scenes' parts: a camera with input, buttons set apart on screen, a racer with coins.
+/// </summary>
+public abstract class ShopTest : GameTest
+{
+	int _x = -500;
+
+	protected ShopTest()
+	{
+		Server.Currency = null;
+		SetStatic(typeof(Loading), "isShowing", false);
+	}
+
+	protected static GameObject Scene()
+	{
+		var root = new GameObject("Scene");
+		root.SetActive(false);
+		InputManager input = Part<InputManager>(root);
+		Set(input, "cam", input.gameObject.AddComponent<Camera>(), "Layer", (LayerMask)(-1));
+		return root;
+	}
+
+	protected static T Part<T>(GameObject parent) where T : Component
+	{
+		return Make<T>(typeof(T).Name, parent);
+	}
+
+	/// <summary>Sets serialized fields given as name, value, name, value...</summary>
+	protected static void Set(Component c, params object[] fields)
+	{
+		for(int i = 0; i < fields.Length; i += 2) Host.Set(c, (string)fields[i], fields[i + 1]);
+	}
+
+	protected GameObject Place(GameObject go)
+	{
+		go.AddComponent<BoxCollider2D>();
+		go.transform.position = new Vector3(_x += 10, -300, 0);
+		return go;
+	}
+
+	protected ClickButton Button(GameObject parent)
+	{
+		ClickButton b = Part<ClickButton>(parent);
+		Place(b.gameObject).AddComponent<tk2dSprite>();
+		return b;
+	}
+
+	/// <summary>A new racer in each class's default item, selected, given the coins.</summary>
+	protected static int Racer(int coins)
+	{
+		new PlayerService();
+		var skin = new List<YakSkinItem>();
+		var colors = new Dictionary<YakSkinItemClass, Color>();
+		foreach(YakSkinItemClass c in Enum.GetValues(typeof(YakSkinItemClass)))
+		{
+			skin.AddRange(MarketConstants.GetAllItemsInClass(c, 1));
+			colors[c] = Color.white;
+		}
+		PlayerProfileService.CreateNewPlayer("Rider", "Yak", Country.France, skin, colors);
+		int id = PlayerService.GetPlayerIDs().Min();
+		PlayerService.SelectPlayer(id);
+		PlayerModel.AddCoins(coins);
+		return id;
+	}
+}
+
+public class MarketTests : ShopTest
+{
+	ClickButton _wear, _buy, _reset, _right, _left, _ad, _back, _confirm;
+	Dictionary<YakSkinItemClass, GameObject> _tabs = new Dictionary<YakSkinItemClass, GameObject>();
+	tk2dTextMesh _class, _label, _price, _total, _purse;
+	GameObject _rows, _warning;
+	Spine.Skeleton _skeleton;
+
+	/// <summary>The market scene: tabs for three classes, the browser, the list, the buttons.</summary>
+	void Market()
+	{
+		GameObject s = Scene();
+		var spine = Part<SpineSkinController>(s);
+		_skeleton = spine.gameObject.AddComponent<SkeletonAnimation>().skeleton;
+		var tabs = Part<MarketItemClassSwitchController>(s);
+		foreach(YakSkinItemClass c in new[] { PlayerHead, PlayerGear, YakHead })
+		{
+			var tab = Part<MarketSwitchItem>(tabs.gameObject);
+			Host.Set(tab, "id", c);
+			Set(tab.GetComponent<SwitchButton>(), "OnGraphic", Part<tk2dSprite>(tab.gameObject), "OffGraphic", Part<tk2dSprite>(tab.gameObject));
+			_tabs[c] = Place(tab.gameObject);
+		}
+		var browse = Part<MarketItemBrowseController>(s);
+		Set(browse, "RightButton", _right = Button(s), "LeftButton", _left = Button(s));
+
+		var row = new GameObject("Row");
+		row.SetActive(false);
+		var item = row.AddComponent<ShoppingListItem>();
+		Set(item, "deleteButton", Button(row), "priceText", Part<tk2dTextMesh>(row), "labelText", Part<tk2dTextMesh>(row));
+		Host.Prefab(row);
+		_rows = new GameObject("Rows");
+		_rows.transform.parent = s.transform;
+		var scroller = Part<ScrollerController>(s);
+		Set(scroller, "ScrollBar", Part<tk2dUIScrollbar>(s), "ScrollableArea", Part<tk2dUIScrollableArea>(s), "NuggetDown", Part<tk2dSlicedSprite>(s),
+			"NuggetUp", Part<tk2dSlicedSprite>(s), "Nugget", Part<tk2dSlicedSprite>(s));
+		var list = Part<ShoppingListController>(s);
+		Set(list, "ListItemPrefab", item, "TotalCostText", _total = Part<tk2dTextMesh>(s), "ContentContainer", _rows, "ScrollControl", scroller);
+
+		var detail = Part<ItemDetailView>(s);
+		Set(detail, "LabelText", _label = Part<tk2dTextMesh>(s), "PriceText", _price = Part<tk2dTextMesh>(s));
+		_class = Part<ItemDetailController>(s).GetComponent<tk2dTextMesh>();
+		var warning = Part<AdWarningController>(s);
+		Host.Set(warning, "ConfirmButton", _confirm = Button(warning.gameObject));
+		(_warning = warning.gameObject).SetActive(false);
+		Host.Set(Part<PurseController>(s), "TextField", _purse = Part<tk2dTextMesh>(s));
+
+		Set(Part<MarketController>(s), "SpineSkin", spine, "ItemClassSwitchController", tabs, "ItemBrowseController", browse, "ShoppingList", list,
+			"ItemDetail", detail, "WearButton", _wear = Button(s), "ResetButton", _reset = Button(s), "BuyButton", _buy = Button(s),
+			"BackButton", _back = Button(s), "AdButton", _ad = Button(s), "OwnedSprite", Part<tk2dSprite>(s), "AdWarning", _warning,
+			"BankModal", new GameObject("Bank"));
+		s.SetActive(true);
+		Host.Step(2);
+	}
+
+	void Tap(params object[] targets)
+	{
+		foreach(object t in targets) Host.Tap(t as GameObject ?? ((Component)t).gameObject);
+	}
+
+	string[] Rows()
+	{
+		return _rows.GetComponentsInChildren<ShoppingListItem>().Select(r => r.GetComponentsInChildren<tk2dTextMesh>()[1].text).ToArray();
+	}
+
+	string WearSprite()
+	{
+		return _wear.GetComponent<tk2dSprite>().CurrentSprite.name;
+	}
+
+	[Fact]
+	public void BuyingTheListPaysOwnsWearsAndSavesItThenBackLeavesForStable()
+	{
+		Boot();
+		int id = Racer(3000);
+		AchievementService.SignIn();
+		string loaded = null;
+		Host.LevelLoaded = level => loaded = level;
+		Market();
+		Assert.Equal(new[] { "Hair", "Default", "0" }, new[] { _class.text, _label.text, _price.text });
+		Tap(_right);
+		Assert.Equal(new[] { "Mohawk", "300", "market_add-btn", "mohawk_hair" }, new[] { _label.text, _price.text, WearSprite(), _skeleton.FindSlot("slot_rider_hair").attachment.Name });
+
+		Tap(_tabs[PlayerGear], _right, _wear, _tabs[YakHead], _right, _wear);
+		Assert.Equal(new[] { "RobotBoots", "Robot", "2500" }, Rows().Append(_total.text));
+		Tap(_buy);
+		Assert.Equal((500, true), (PlayerModel.coins, PlayerModel.OwnsItem(PlayerGear_RobotBoots) && PlayerModel.skin.Contains(YakHead_Robot)));
+		Assert.Equal(2, GoogleAnalytics.Hits.Count(h => h.Action == "ProductPurchased"));
+		// RobotSquad and PussInBoots for the new skin, ImpulseBuy for the transaction's total.
+		Assert.Equal(new[] { "ACHIEVEMENT_ID_22", "ACHIEVEMENT_ID_23", "ACHIEVEMENT_ID_25" }, GooglePlayGames.PlayGamesPlatform.Reports.Select(r => r.Id).Order());
+		Assert.True(Rows().Length == 0 && !_buy.isEnabled);
+
+		// The tab opens on the boots worn; the default pair, owned, is worn at once.
+		Tap(_tabs[PlayerGear]);
+		Assert.Equal("RobotBoots", _label.text);
+		Tap(_left);
+		Assert.Equal("market_equip-btn", WearSprite());
+		Tap(_wear);
+		Assert.True(PlayerModel.skin.Contains(PlayerGear_Default) && !PlayerModel.skin.Contains(PlayerGear_RobotBoots) && !_wear.isEnabled);
+
+		Tap(_back);
+		Assert.True(Host.StepUntil(() => loaded == "Stable", 10f));
+		// A restart finds the racer as bought and worn.
+		PlayerPrefs.Reload();
+		new PlayerService();
+		PlayerService.SelectPlayer(id);
+		Assert.Equal((500, true), (PlayerModel.coins, PlayerModel.OwnsItem(PlayerGear_RobotBoots) && PlayerModel.skin.Contains(YakHead_Robot) && PlayerModel.skin.Contains(PlayerGear_Default)));
+	}
+
+	[Fact]
+	public void BuyingNeedsAnAffordableListBrowsingWrapsAndTheAdWarnsOnce()
+	{
+		Racer(2000);
+		Market();
+		Assert.False(_buy.isEnabled);
+		Tap(_left);
+		Assert.Equal("Ninja", _label.text);
+		Tap(_right);
+		Assert.Equal("Default", _label.text);
+
+		// An item of a listed class replaces the listed one.
+		Tap(_right, _wear, _right, _wear);
+		Assert.Equal(("Ninja", false), (Rows().Single(), _wear.isEnabled));
+		Tap(_tabs[YakHead], _right, _wear);
+		Assert.Equal(("2100", false, false), (_total.text, _total.color == Color.white, _buy.isEnabled));
+		Tap(_rows.GetComponentInChildren<ClickButton>());
+		Assert.Equal(("Robot", true, true), (Rows().Single(), _total.color == Color.white, _buy.isEnabled));
+		Tap(_reset);
+		Assert.True(Rows().Length == 0 && !_buy.isEnabled);
+
+		Tap(_ad);
+		Assert.True(_warning.activeSelf && Advertisement.Shown.Count == 0);
+		Tap(_confirm);
+		Assert.Equal((false, 1, 1), (_warning.activeSelf, PlayerPrefs.GetInt("SeenAdWarning"), Advertisement.Shown.Count));
+		Tap(_ad);
+		Assert.Equal((false, 2, 2200), (_warning.activeSelf, Advertisement.Shown.Count, PlayerModel.coins));
+		Host.StepSeconds(2);
+		Assert.Equal("2,200", _purse.text);
+	}
+}
