@@ -14,5 +14,12 @@ public class MedalCountController : MonoBehaviour {
 	}
 
 	void OnWorldSelect(World world) {
+		int[] count = new int[(int)Medal.Gold + 1];
+		foreach(Mountain m in System.Enum.GetValues(typeof(Mountain))) {
+			if(Helpers.GetFirstDigit((int)m) - 1 == (int)world) count[(int)FlagBearerModel.GetMedalFromTime(m, PlayerModel.GetRecord(m))]++;
+		}
+		BronzeText.text = count[(int)Medal.Bronze].ToString();
+		SilverText.text = count[(int)Medal.Silver].ToString();
+		GoldText.text = count[(int)Medal.Gold].ToString();
 	}
 }

@@ -68,12 +68,12 @@ namespace UnityEngine
 		{
 			if (_files.Count == 0) return new FormUrlEncodedContent(_fields);
 			var multi = new MultipartFormDataContent();
-			foreach (var f in _fields) multi.Add(new StringContent(f.Value), f.Key);
+			foreach (var f in _fields) multi.Add(new StringContent(f.Value), "\"" + f.Key + "\"");
 			foreach (var f in _files)
 			{
 				var part = new ByteArrayContent(f.data);
 				part.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(f.mime ?? "application/octet-stream");
-				multi.Add(part, f.name, f.file ?? "file.dat");
+				multi.Add(part, "\"" + f.name + "\"", f.file ?? "file.dat");
 			}
 			return multi;
 		}
