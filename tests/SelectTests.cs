@@ -86,7 +86,6 @@ public class SelectTests : GameTest
 	(MountainClickable[] m, PlayerHeadSelector head, tk2dTextMesh rank, tk2dTextMesh[] footer, tk2dUIScrollableArea scroll) Mountains()
 	{
 		ProgressModel.CurrentMountain = Mountain.Elk;
-		var select = Add<MountainSelectController>("Select");
 		var container = new GameObject("Container");
 		container.transform.parent = Root.transform;
 		var m = Shown.Select((name, i) =>
@@ -109,6 +108,8 @@ public class SelectTests : GameTest
 		Add<SkeletonAnimation>("Face", head.gameObject).gameObject.AddComponent<SpineSkinController>();
 		var scroll = Add<tk2dUIScrollableArea>("Scroll");
 		scroll.ContentLength = 2000;
+		// Later in the scene than the head, whose skin it applies in its Awake.
+		var select = Add<MountainSelectController>("Select");
 		Host.Set(select, "MountainContainer", container);
 		Host.Set(select, "Footer", footer);
 		Host.Set(select, "PositionalHead", head);
