@@ -1,8 +1,24 @@
-/// <summary>SHELL (issue 5).</summary>
+using System.Text;
+using System.Threading;
+
+/// <summary>
+/// Decompresses a downloaded ghost (LZMA) to its snapshot JSON on its own thread; IsDone turns true
+/// when uncompressedData is ready.
+/// </summary>
 public class GhostDecompressor
 {
 	public byte[] compressedData;
 	public string uncompressedData;
-	public bool IsDone;
-	public void Start() { }
+	public volatile bool IsDone;
+
+	public void Start()
+	{
+		new Thread(Decompress).Start();
+	}
+
+	private void Decompress()
+	{
+		uncompressedData = Encoding.UTF8.GetString(LZMAtools.DecompressLZMAByteArrayToByteArray(compressedData));
+		IsDone = true;
+	}
 }

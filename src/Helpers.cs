@@ -141,12 +141,11 @@ public static class Helpers
 	}
 	
 	public static string DecompressString(byte[] bytes) {
-		// Compression encodes UTF-8 but this decodes ASCII, so non-ASCII text does not round-trip.
-		return Encoding.ASCII.GetString(CLZF2.Decompress(bytes));
+		return Encoding.UTF8.GetString(CLZF2.Decompress(bytes));
 	}
 
 	public static string DecompressString(string s) {
-		return Encoding.ASCII.GetString(LZMAtools.DecompressLZMAByteArrayToByteArray(Encoding.ASCII.GetBytes(s)));
+		return Encoding.ASCII.GetString(LZMAtools.DecompressLZMAByteArrayToByteArray(Encoding.Latin1.GetBytes(s)));
 	}
 
 	public static string DecompressStringOld(string s) {
@@ -199,11 +198,10 @@ public static class Helpers
 
 		// Message end record
 		writer.Write((byte)11);
-		// GetBuffer returns the whole internal buffer, which can be longer than the written data.
 		writer.Flush();
 		
 		// Return serialized memorystream
-		return memStr.GetBuffer();
+		return memStr.ToArray();
 	}
 
 	/// <summary>

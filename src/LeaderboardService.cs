@@ -57,7 +57,9 @@ public class LeaderboardService : MonoBehaviour
 
 	public static void GetFriendsRecords( World w, Mountain m, List<string> friendIDs )
 	{
-	
+		ON_RECORDS_FETCH_START.Dispatch();
+		
+		_instance.StartCoroutine( GetFBRecordsFromServer( w, m, friendIDs ) );
 	}
 	
 	

@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class ServerTests : GameTest
+{
+	class Catch : MonoBehaviour
+	{
+		public List<object> Got = new List<object>();
+		void On(object v) { Got.Add(v); }
+	}
+
+	static List<object> Listen(Signal s)
+	{
+		var c = new GameObject("Catch").AddComponent<Catch>();
+		s.Add(c.gameObject, "On");
+		return c.Got;
+	}
+
+	static tk2dTextMesh MakeLoading()
+	{
+		var l = Make<Loading>();
+		Host.Set(l, "animation", Make<tk2dSpriteAnimator>("Spinner", l.gameObject));
+		Host.Set(l, "bg", Make<tk2dSprite>("Bg", l.gameObject));
+		var text = Make<tk2dTextMesh>("Text", l.gameObject);
+		Host.Set(l, "text", text);
+		l.gameObject.SetActive(true);
+		return text;
+	}
+
+	static Dictionary<float, Snapshot> Recording(params float[] xs)
+	{
+		var rec = new Dictionary<float, Snapshot>();
+		for(int i = 0; i < xs.Length; i++)
+			rec[i * 0.5f] = new Snapshot { time = i * 0.5f, posX = xs[i], posY = -i, rotation = 10, timeScale = 1, spineAnimation = i < 2 ? "idle" : "jump" };
+		return rec;
+	}
+
+	/// <summary>Steps frames in real time: compression runs on its own threads.</summary>
+	static void Until(Func<bool> done)
+	{
+		for(var end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(1)) Host.Step();
+		Assert.True(done());
+	}
+
+	static string Str(Snapshot s) => $"{s.time} {s.posX} {s.posY} {s.rotation} {s.timeScale} {s.spineAnimation}";
+
+	static void Upload(int id, Mountain m, float time, float[] xs = null)
+	{
+		var up = Listen(GhostService.ON_GHOST_UPLOADED);
+		GhostService.SaveGhost(id, World.Sand, m, Recording(xs ?? new[] { 1f, 1f, 2f }), time);
+		Until(() => up.Count == 1);
+		Assert.Equal(true, up[0]);
+	}
+
+	[Fact]
+	public void LeaderboardFetchesRankAndRecordsWhileLoadingFollowsTheCamera()
+	{
+		new GhostService();
+		var cam = Make<DefaultCamera>();
+		cam.transform.position = new Vector3(5, 7, -10);
+		cam.gameObject.SetActive(true);
+		Make<LeaderboardService>().gameObject.SetActive(true);
+		var text = MakeLoading();
+		Upload(9001, Mountain.Scorpion, 1.5f);
+		Upload(9002, Mountain.Scorpion, 2.5f);
+
+		var rank = Listen(LeaderboardService.ON_RANK_FETCHED);
+		LeaderboardService.GetRank(2f, Mountain.Scorpion, 9001);
+		Assert.True(Loading.isShowing);
+		Assert.Equal("Fetching Rank", text.text);
+		Until(() => rank.Count == 1);
+		Assert.Equal(2, ((Rank)rank[0]).rank);
+		Assert.False(Loading.isShowing);
+		Assert.Equal(new Vector3(5, 7, 0), text.transform.parent.localPosition);
+
+		var records = Listen(LeaderboardService.ON_RECORDS_FETCHED);
+		LeaderboardService.GetRecords(Mountain.Scorpion, 2f, 9001);
+		Assert.Equal("Fetching Records", text.text);
+		Until(() => records.Count == 1);
+		var rows = ((JSONObject)records[0]).list.ToDictionary(r => r.GetField("id").str, r => r.GetField("rank").str);
+		Assert.Equal("1", rows["9001"]);
+		Assert.Equal("2", rows["9002"]);
+
+		PlayerModel.id = 9002;
+		LeaderboardService.GetFriendsRecords(World.Sand, Mountain.Scorpion, new List<string> { "nobody" });
+		Assert.True(Loading.isShowing);
+		Until(() => records.Count == 2);
+		var mine = Assert.Single((List<Record>)records[1]);
+		Assert.Equal((9002, 2.5f, 2), (mine.id, mine.time, mine.rank));
+		Assert.False(Loading.isShowing);
+	}
+
+	[Fact]
+	public void LeaderboardCallsFailOnAClosedPortAndCancelHidesLoading()
+	{
+		Make<LeaderboardService>().gameObject.SetActive(true);
+		MakeLoading();
+		var rankFail = Listen(LeaderboardService.ON_RANK_FETCH_FAIL);
+		var recordsFail = Listen(LeaderboardService.ON_RECORDS_FETCH_FAIL);
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string host = WWW.HostOverride;
+		WWW.HostOverride = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		try
+		{
+			LeaderboardService.GetRank(2f, Mountain.Scorpion, 1);
+			LeaderboardService.GetRecords(Mountain.Scorpion, 2f, 1);
+			Until(() => rankFail.Count == 1 && recordsFail.Count == 1);
+		}
+		finally { WWW.HostOverride = host; }
+		Assert.Equal(-1, rankFail[0]);
+		Assert.False(Loading.isShowing);
+
+		var records = Listen(LeaderboardService.ON_RECORDS_FETCHED);
+		LeaderboardService.GetRecords(Mountain.Scorpion, 2f, 1);
+		Assert.True(Loading.isShowing);
+		LeaderboardService.CancelCalls();
+		Assert.False(Loading.isShowing);
+		Host.StepSeconds(1);
+		Assert.Empty(records);
+		Assert.Single(recordsFail);
+	}
+
+	[Fact]
+	public void GhostUploadedThenDownloadedKeepsItsSnapshots()
+	{
+		new GhostService();
+		ProgressModel.CurrentMountain = Mountain.Spider;
+		var paths = new List<string>();
+		Server.Log = p => { lock(paths) paths.Add(p); };
+		try
+		{
+			Upload(9101, Mountain.Spider, 3f);
+			Upload(-2, Mountain.Spider, 60f, new[] { 4f, 5f });
+		}
+		finally { Server.Log = null; }
+		Assert.Equal(new[] { "POST /saveghosttph.php", "POST /saveflagbearer.php" }, paths);
+
+		var up = Listen(GhostService.ON_GHOST_UPLOADED);
+		GhostService.SaveGhost(9102, World.Sand, Mountain.Spider, Recording(1f), float.NaN);
+		Until(() => up.Count == 1);
+		Assert.Equal(false, up[0]);
+
+		var done = Listen(GhostService.ON_ALL_GHOSTS_DOWNLOADED);
+		GhostService.AddPlayersToRace(new List<int> { 9101, -2 });
+		GhostService.GetGhosts();
+		Until(() => done.Count == 1);
+		var ghosts = GhostService.LoadedGhosts.ToDictionary(g => g.id);
+		Assert.Equal(2, ghosts.Count);
+		Assert.Equal(Recording(1, 1, 2).Values.Select(Str), ghosts[9101].snapshots.Values.Select(Str));
+		Assert.Equal(Recording(4, 5).Values.Select(Str), ghosts[-2].snapshots.Values.Select(Str));
+	}
+
+	[Fact]
+	public void DeltaEncodingWritesOnlyChangesAndReadsThemBack()
+	{
+		new GhostService();
+		Upload(9201, Mountain.Jackal, 3f);
+		var www = new WWW(Constants.SERVER + "getghosttph.php?id=9201&mountain=" + (int)Mountain.Jackal);
+		Until(() => www.isDone);
+		Assert.Equal("[{\"t\":0,\"x\":1,\"y\":0,\"r\":10,\"s\":\"idle\",\"a\":1},{\"t\":0.5,\"y\":-1},{\"t\":1,\"x\":2,\"y\":-2,\"s\":\"jump\"}]",
+			Encoding.UTF8.GetString(LZMAtools.DecompressLZMAByteArrayToByteArray(www.bytes)));
+
+		// A field missing from the first entry reads as the sentinel; a repeated time keeps the first.
+		var snaps = GhostService.ProcessUncompressedData("[{\"t\":0,\"x\":3},{\"t\":1,\"y\":2,\"s\":\"run\"},{\"t\":1,\"x\":9}]").Values.ToList();
+		Assert.Equal(new[] { "0 3 -999.65 -999.65 -999.65 nullnull", "1 3 2 -999.65 -999.65 run" }, snaps.Select(Str));
+	}
+
+	[Fact]
+	public void HelpersFormatTimesAndRoundTripCompressedStrings()
+	{
+		Assert.Equal("01:15:25", Helpers.FormatTimeStamp(75.256f));
+		Assert.Equal("00:09:50", Helpers.FormatTimeStamp(9.5f));
+
+		Assert.Equal("Zoë ß", Helpers.DecompressString(Helpers.CompressString("Zoë ß")));
+
+		byte[] old = Helpers.CompressStringOld("a/b");
+		Assert.Equal(11, old.Last());
+		Assert.Equal("a/b", Helpers.DecompressStringOld(Convert.ToBase64String(old).Replace("/", "\\/")));
+		Assert.Null(Helpers.DecompressStringOld(Convert.ToBase64String(Helpers.CompressStringOld(null))));
+
+		byte[] lzma = LZMAtools.CompressByteArrayToLZMAByteArray(Encoding.ASCII.GetBytes("[{\"t\":1}]"));
+		Assert.Equal("[{\"t\":1}]", Helpers.DecompressString(new string(lzma.Select(b => (char)b).ToArray())));
+	}
+}
