@@ -160,6 +160,40 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
+	public void PreRaceLoadsFlagBearersRivalsAndGhostsThenPlays()
+	{
+		Boot();
+		SetStatic(typeof(FlagBearerLoader), "FlagBearers", null);
+		SetStatic(typeof(FlagBearerModel), "FlagBearers", null);
+		ProgressModel.CurrentMountain = Mountain.Elk;
+		var rivals = new List<int>();
+		for(int i = 0; i < 2; i++)
+		{
+			var form = new WWWForm();
+			form.AddField("ridername", "Rival");
+			var www = new WWW(Constants.SERVER + "createplayer.php", form);
+			Until(() => www.isDone);
+			rivals.Add(int.Parse(www.text));
+			Upload(rivals[i], Mountain.Elk, 40f + i);
+		}
+		GhostService.AddPlayersToRace(rivals);
+
+		Make<PreRaceController>().gameObject.SetActive(true);
+		Until(() => Application.loadedLevelName == "Play");
+		var gold = FlagBearerModel.GetFlagBearerData(Mountain.Elk, Medal.Gold);
+		Assert.Equal((-1, 31.2805f), (gold.id, gold.snapshots.Keys.Max()));
+		Assert.Equal(-3, FlagBearerModel.GetFlagBearerData(Mountain.Elk, Medal.Bronze).id);
+		Assert.Equal(rivals, GhostService.LoadedGhosts.Select(g => g.id).OrderBy(id => id));
+		Assert.All(rivals, id => Assert.True(PlayerService.isCached(id)));
+
+		// A later mountain's load keeps the earlier one.
+		var loaded = Listen(FlagBearerModel.ON_LOAD_END);
+		FlagBearerModel.Load(Mountain.Owl);
+		Until(() => loaded.Count == 1);
+		Assert.True(FlagBearerModel.HasLoadedData(Mountain.Owl) && FlagBearerModel.HasLoadedData(Mountain.Elk));
+	}
+
+	[Fact]
 	public void DeltaEncodingWritesOnlyChangesAndReadsThemBack()
 	{
 		new GhostService();
