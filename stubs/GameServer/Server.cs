@@ -236,7 +236,7 @@ namespace GameServer
 			foreach (var part in Encoding.Latin1.GetString(body).Split("--" + m.Groups[1].Value))
 			{
 				int h = part.IndexOf("\r\n\r\n");
-				var n = Regex.Match(part.Substring(0, Math.Max(h, 0)), "\\bname=\"?([^\";\r\n]*)");
+				var n = Regex.Match(part.Substring(0, Math.Max(h, 0)), "\\bname=\"([^\"]*)\"");
 				if (h < 0 || !n.Success) continue;
 				string v = part.Substring(h + 4);
 				if (v.EndsWith("\r\n")) v = v.Substring(0, v.Length - 2);
