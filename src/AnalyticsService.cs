@@ -79,14 +79,15 @@ public class AnalyticsService : MonoBehaviour
 		{
 			PlayerPrefs.SetInt("hasPurchasedBefore-"+PlayerModel.id, 1);
 
-			// The stored value is treated as DateTime ticks; -1 means none was saved. Label and
-			// value are elapsed minutes, so 2 days gives 2880.
+			// The stored value is the racer's birth in whole minutes (an int cannot hold DateTime
+			// ticks); -1 means none was saved. Label and value are elapsed minutes, so 2 days gives
+			// 2880.
 			int stk = PlayerPrefs.GetInt("DOB-"+PlayerModel.id, -1);
 			
 			if(stk != -1)
 			{
 				DateTime now = DateTime.Now;
-				DateTime then = new DateTime(stk);
+				DateTime then = new DateTime(stk * TimeSpan.TicksPerMinute);
 				
 				TrackEvent(EventCategory.Monetisation, "TotalDaysToMonetise", Convert.ToSingle(  (now-then).TotalMinutes  ).ToString(), Convert.ToInt32((now-then).TotalMinutes ));
 			}

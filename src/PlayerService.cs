@@ -91,6 +91,8 @@ public class PlayerService : PlayerProfileService
 			data.AddField("id", id);
 			PlayerDatas.AddField(id.ToString(), data);
 			SavePlayerData();
+			// The racer's birth, in whole minutes, for the time to its first purchase.
+			PlayerPrefs.SetInt("DOB-" + id, (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMinute));
 		}
 
 		ON_PLAYER_CREATED.Dispatch(new PlayerObj(id));

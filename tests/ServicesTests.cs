@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.Linq;
+using GooglePlayGames;
+using Soomla.Store;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+public class ServicesTests : GameTest
+{
+	static T Service<T>() where T : Component
+	{
+		T s = Make<T>();
+		s.gameObject.SetActive(true);
+		return s;
+	}
+
+	/// <summary>Takes the rider up, flips it whole turns while steering, and lands it.</summary>
+	static void Flip(RaceScene s, int turns)
+	{
+		s.Rider.transform.position = new Vector3(0, 500, 0);
+		Host.Step();
+		s.Touch(900, TouchPhase.Began);
+		for(int a = 90; a <= turns * 360; a += 90)
+		{
+			s.Rider.transform.eulerAngles = new Vector3(0, 0, a);
+			Host.Step();
+		}
+		Host.Step();
+		s.Touch(900, TouchPhase.Ended);
+		s.Rider.transform.eulerAngles = Vector3.zero;
+		s.Rider.transform.position = new Vector3(0, 30, 0);
+		Host.Step();
+	}
+
+	[Fact]
+	public void FlipsReportEachAchievementOnceAndFiveTurnsNothing()
+	{
+		Service<AchievementService>();
+		var s = RaceScene.Started();
+		AchievementService.SignIn();
+		Assert.True(PlayGamesPlatform.AchievementsUIShown);
+		RaceProbe flips = RaceProbe.On(YakController.ON_YAK_FLIPPED_SIGNAL);
+
+		Flip(s, 3);
+		Flip(s, 3);
+		Flip(s, 5);
+		Assert.Equal(new object[] { 1, 2, 3, 1, 2, 3, 1, 2, 3, 4, 5 }, flips.Got);
+		Assert.Equal(new[] { "ACHIEVEMENT_ID_28", "ACHIEVEMENT_ID_29", "ACHIEVEMENT_ID_30", "ACHIEVEMENT_ID_31" }, PlayGamesPlatform.Reports.Select(r => r.Id));
+		Assert.All(PlayGamesPlatform.Reports, r => Assert.Equal(100, r.Progress));
+		Assert.Equal(1, PlayerPrefs.GetInt("ThreeFlip"));
+	}
+
+	[Fact]
+	public void PurchaseAndFirstIAPSendTheirHits()
+	{
+		Service<AnalyticsService>();
+		Service<IAPService>();
+		Host.Step();
+		Assert.True(GoogleAnalytics.TrackingStarted);
+		new PlayerService();
+		PlayerService.CreateNewPlayer("Ann", "Bo", Country.Spain, new List<YakSkinItem>(), new[] { YakSkinItemClass.PlayerHair, YakSkinItemClass.PlayerSkin,
+			YakSkinItemClass.YakFur, YakSkinItemClass.YakBones }.ToDictionary(c => c, c => Color.white));
+		RaceProbe ids = RaceProbe.On(PlayerService.ON_PLAYER_ID_ASSIGNED);
+		Coroutiner.StartCoroutine(PlayerService.AssignLocalPlayerID(PlayerModel.riderName, PlayerModel.yakName, PlayerModel.nationality, PlayerModel.skin, PlayerModel.colors));
+		Assert.True(Host.StepUntil(() => ids.Got.Count == 1, 10f));
+		PlayerService.SelectPlayer((int)ids.Got[0]);
+
+		MarketController.ON_PRODUCT_PURCHASED.Dispatch(new Product(YakSkinItemClass.PlayerHead, (YakSkinItem)41, "Crown", 300));
+		StoreInventory.RecordPurchaseForTest(GooglePlayProducts.COIN_STACK_ITEM_ID);
+		StoreInventory.RecordPurchaseForTest(GooglePlayProducts.COIN_STACK_ITEM_ID);
+		Assert.Equal(2, GoogleAnalytics.Hits.Count);
+		Assert.Equal(new GoogleAnalytics.Hit("Monetisation", "ProductPurchased", "PlayerHead: Crown", 300), GoogleAnalytics.Hits[0]);
+		Assert.Equal(("Monetisation", "TotalDaysToMonetise"), (GoogleAnalytics.Hits[1].Category, GoogleAnalytics.Hits[1].Action));
+		Assert.InRange(GoogleAnalytics.Hits[1].Value, 0, 1);
+	}
+
+	[Fact]
+	public void OneAdPer240SecondsAndNoneWithNoAds()
+	{
+		SetStatic(typeof(AdService), "_lastAdTime", 0f);
+		Service<AdService>();
+		Host.StepSeconds(1f);
+		Assert.True(AdService.ShowAd());
+		Host.StepSeconds(239f);
+		Assert.False(AdService.ShowAd());
+		Host.StepSeconds(2f);
+		Assert.True(AdService.ShowAd());
+		Assert.Equal(2, Advertisement.Shown.Count);
+
+		PlayerPrefs.SetInt("noads", 1);
+		Host.StepSeconds(241f);
+		Assert.False(AdService.ShowAd());
+		Assert.Equal(2, Advertisement.Shown.Count);
+	}
+
+	[Fact]
+	public void RaceRecordingStartsPausesAndStopsTwoSecondsAfterTheFinish()
+	{
+		var s = RaceScene.Started();
+		Assert.True(Everyplay.IsRecording());
+		Host.Tap(s.Pause.gameObject);
+		Assert.True(Everyplay.IsPaused());
+		Host.Tap(s.Pause.gameObject);
+		Assert.False(Everyplay.IsPaused());
+
+		Host.Trigger(s.Rider.gameObject, s.Level("Finish"));
+		Assert.Equal("Tutorial", Everyplay.Metadata["mountain"]);
+		Host.StepSeconds(1.9f);
+		Assert.True(Everyplay.IsRecording());
+		Host.StepSeconds(0.2f);
+		Assert.False(Everyplay.IsRecording());
+	}
+
+	[Fact]
+	public void MusicToggleStopsAndRestartsTheMusicAndIsRemembered()
+	{
+		Sound.PlayMusic(Music.Disco_Loop, false);
+		AudioSource[] sources = GameObject.Find("Sound").GetComponents<AudioSource>();
+		Assert.True(sources[1].isPlaying);
+
+		var scene = new GameObject("Options");
+		scene.SetActive(false);
+		Camera cam = Make<Camera>("Camera", scene);
+		InputManager input = Make<InputManager>("InputManager", scene);
+		Host.Set(input, "cam", cam);
+		Host.Set(input, "Layer", (LayerMask)(-1));
+		MusicToggle toggle = Make<MusicToggle>("Music", scene);
+		toggle.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(50, 50);
+		ToggleButton button = toggle.GetComponent<ToggleButton>();
+		Renderer on = Make<tk2dSprite>("On", toggle.gameObject).GetComponent<Renderer>();
+		Host.Set(button, "OnGraphic", on.GetComponent<tk2dSprite>());
+		Host.Set(button, "OffGraphic", Make<tk2dSprite>("Off", toggle.gameObject));
+		scene.SetActive(true);
+		Assert.True(on.enabled);
+
+		Host.Tap(toggle.gameObject);
+		Assert.False(on.enabled);
+		Assert.False(sources[1].isPlaying);
+		Assert.Equal("Button_3", sources[0].oneShots.Last().name);
+		PlayerPrefs.Reload();
+		Assert.False(Sound.MusicEnabled);
+
+		Host.Tap(toggle.gameObject);
+		Assert.True(sources[1].isPlaying);
+		Assert.Equal("Disco_Loop", sources[1].clip.name);
+		PlayerPrefs.Reload();
+		Assert.True(Sound.MusicEnabled);
+	}
+}
