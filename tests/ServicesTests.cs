@@ -52,7 +52,7 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void PurchaseAndFirstIAPSendTheirHits()
+	public void OnlyTheFirstIAPSendsItsHit()
 	{
 		Service<AnalyticsService>();
 		Service<IAPService>();
@@ -66,13 +66,11 @@ public class ServicesTests : GameTest
 		Assert.True(Host.StepUntil(() => ids.Got.Count == 1, 10f));
 		PlayerService.SelectPlayer((int)ids.Got[0]);
 
-		MarketController.ON_PRODUCT_PURCHASED.Dispatch(new Product(YakSkinItemClass.PlayerHead, (YakSkinItem)41, "Crown", 300));
 		StoreInventory.RecordPurchaseForTest(GooglePlayProducts.COIN_STACK_ITEM_ID);
 		StoreInventory.RecordPurchaseForTest(GooglePlayProducts.COIN_STACK_ITEM_ID);
-		Assert.Equal(2, GoogleAnalytics.Hits.Count);
-		Assert.Equal(new GoogleAnalytics.Hit("Monetisation", "ProductPurchased", "PlayerHead: Crown", 300), GoogleAnalytics.Hits[0]);
-		Assert.Equal(("Monetisation", "TotalDaysToMonetise"), (GoogleAnalytics.Hits[1].Category, GoogleAnalytics.Hits[1].Action));
-		Assert.InRange(GoogleAnalytics.Hits[1].Value, 0, 1);
+		GoogleAnalytics.Hit hit = Assert.Single(GoogleAnalytics.Hits);
+		Assert.Equal(("Monetisation", "TotalDaysToMonetise"), (hit.Category, hit.Action));
+		Assert.InRange(hit.Value, 0, 1);
 	}
 
 	[Fact]
