@@ -24,15 +24,32 @@ public abstract class GameTest : IDisposable
 		{
 			if(_server == null)
 			{
-				var probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-				_server = new GameServer.Server(port);
+				_server = new GameServer.Server(FreePort());
 				_server.Start();
 			}
 			return _server;
 		}
+	}
+
+	static int FreePort()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
+	/// <summary>Sends the game's requests to a closed port until the returned scope is disposed.</summary>
+	protected static IDisposable ServerDown()
+	{
+		WWW.HostOverride = "127.0.0.1:" + FreePort();
+		return new ServerBack();
+	}
+
+	sealed class ServerBack : IDisposable
+	{
+		public void Dispose() { WWW.HostOverride = "127.0.0.1:" + Server.Port; }
 	}
 
 	protected GameTest()

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -189,13 +187,7 @@ public class RacerTests : GameTest
 		PlayerService.SelectPlayer(id);
 		Assert.Equal(("Eve", 9), (PlayerModel.riderName, PlayerModel.coins));
 
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		string host = WWW.HostOverride;
-		WWW.HostOverride = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		try { Assert.Equal(0, Register("Fay")); }
-		finally { WWW.HostOverride = host; }
+		using(ServerDown()) Assert.Equal(0, Register("Fay"));
 		Assert.Equal(new[] { id, -4 }, PlayerService.GetPlayerIDs());
 	}
 

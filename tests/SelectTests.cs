@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -158,17 +156,11 @@ public class SelectTests : GameTest
 	[Fact]
 	public void AFailedRankFetchHidesTheRankAndBackGoesToTheStable()
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		string host = WWW.HostOverride;
-		WWW.HostOverride = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		try
+		using(ServerDown())
 		{
 			var rank = Mountains().rank;
 			Assert.True(Host.StepUntil(() => !rank.GetComponent<Renderer>().enabled, 10f));
 		}
-		finally { WWW.HostOverride = host; }
 
 		var loaded = new List<string>();
 		Host.LevelLoaded = loaded.Add;

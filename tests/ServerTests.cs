@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -104,18 +102,12 @@ public class ServerTests : GameTest
 		MakeLoading();
 		var rankFail = Listen(LeaderboardService.ON_RANK_FETCH_FAIL);
 		var recordsFail = Listen(LeaderboardService.ON_RECORDS_FETCH_FAIL);
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		string host = WWW.HostOverride;
-		WWW.HostOverride = "127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		try
+		using(ServerDown())
 		{
 			LeaderboardService.GetRank(2f, Mountain.Scorpion, 1);
 			LeaderboardService.GetRecords(Mountain.Scorpion, 2f, 1);
 			Until(() => rankFail.Count == 1 && recordsFail.Count == 1);
 		}
-		finally { WWW.HostOverride = host; }
 		Assert.Equal(-1, rankFail[0]);
 		Assert.False(Loading.isShowing);
 
