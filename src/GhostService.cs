@@ -408,7 +408,7 @@ public class GhostService
 	/// appears in the first and third entries only. The sentinels must match those in Process, or
 	/// decoding drifts.
 	/// </summary>
-	static JSONObject ProcessGhostData(Dictionary<float, Snapshot> rec)
+	public static JSONObject ProcessGhostData(Dictionary<float, Snapshot> rec)
 	{
 		JSONObject o = new JSONObject(JSONObject.Type.ARRAY);
 
