@@ -192,6 +192,29 @@ public class PickupTests : GameTest
 		Assert.Contains(GoogleAnalytics.Hits, h => h.Action == "PlayerDeath: Box Collide (No Apples)");
 	}
 
+	/// <summary>
+	/// The component as its scene holds it: for each serialized field of an object type, a Spine part
+	/// named after it with the field's component (two for an array), the parts 100 apart.
+	/// </summary>
+	public static T Parts<T>(GameObject h) where T : Component
+	{
+		T c = Part<T>(h, typeof(T).Name);
+		float x = 0;
+		foreach(FieldInfo f in typeof(T).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+		{
+			System.Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+			if(!f.IsDefined(typeof(SerializeField)) || !typeof(Object).IsAssignableFrom(t)) continue;
+			var parts = new List<Object>();
+			for(int n = f.FieldType.IsArray ? 2 : 1; n > 0; n--)
+			{
+				var go = Part<SkeletonAnimation>(h, f.Name, x += 100, 1000).gameObject;
+				parts.Add(t == typeof(GameObject) ? go : go.AddComponent(t));
+			}
+			Host.Set(c, f.Name, f.FieldType.IsArray ? parts : parts[0]);
+		}
+		return c;
+	}
+
 	/// <summary>Steps frames in real time: ghosts are packed and unpacked on their own threads.</summary>
 	static void Until(System.Func<bool> done)
 	{
@@ -215,13 +238,7 @@ public class PickupTests : GameTest
 			SetStatic(typeof(LeaderboardService), "_instance", null);
 			var h = Holder();
 			Part<LeaderboardService>(h, "Leaderboard");
-			var panel = Part<FinishPanelController>(h, "Panel");
-			foreach(FieldInfo f in typeof(FinishPanelController).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
-				if(f.IsDefined(typeof(SerializeField)))
-				{
-					var go = Part<SkeletonAnimation>(h, f.Name).gameObject;
-					Host.Set(panel, f.Name, f.FieldType == typeof(GameObject) ? go : go.AddComponent(f.FieldType));
-				}
+			Parts<FinishPanelController>(h);
 			var modal = Part<UploadingModal>(h, "Modal");
 			Host.Set(modal, "LoadingMessage", message = Part<tk2dTextMesh>(modal.gameObject, "Message"));
 			Host.Set(modal, "BackToLeaderboardButton", Part<ClickButton>(h, "Back"));

@@ -49,7 +49,7 @@ public class ServerTests : GameTest
 
 	static string Str(Snapshot s) => $"{s.time} {s.posX} {s.posY} {s.rotation} {s.timeScale} {s.spineAnimation}";
 
-	static void Upload(int id, Mountain m, float time, float[] xs = null)
+	public static void Upload(int id, Mountain m, float time, float[] xs = null)
 	{
 		var up = Listen(GhostService.ON_GHOST_UPLOADED);
 		GhostService.SaveGhost(id, World.Sand, m, Recording(xs ?? new[] { 1f, 1f, 2f }), time);
