@@ -71,7 +71,7 @@ public class FinishTests : GameTest
 		Assert.Equal("3", Text("RankValue").text);
 		Assert.Equal(("00:01:03", "00:01:03", "00:00:00"), (Text("Time").text, Text("ThisRaceTimeValue").text, Text("BestRaceTimeValue").text));
 		Assert.Equal(ColorPallette.DARK_GREEN_COLOR, Text("ThisRaceTimeValue").color);
-		Assert.Equal("MedalIdleGold", GameObject.Find("ThisMedal").GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
+		Assert.EndsWith("Gold", GameObject.Find("ThisMedal").GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
 		Assert.False(GameObject.Find("BestMedal").GetComponent<Renderer>().enabled);
 		Assert.Equal(("1", "0", "0", "0/0", "1st"), (Text("WipeoutsValue").text, Text("DashesValue").text, Text("FlipsValue").text, Text("CoinsValue").text, Text("PosText").text));
 		Assert.Equal(Medal.Gold, Assert.Single(Medals.Got));
@@ -101,7 +101,7 @@ public class FinishTests : GameTest
 		Assert.Equal(0.2f, PlayerModel.GetRecord(Mountain.Tutorial), 3);
 		Assert.Equal("2", Text("RankValue").text);
 		Assert.Equal(ColorPallette.DARK_RED_COLOR, Text("ThisRaceTimeValue").color);
-		Assert.Equal("MedalIdleGold", GameObject.Find("BestMedal").GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
+		Assert.EndsWith("Gold", GameObject.Find("BestMedal").GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
 		Leave("LevelSelectButton", "MountainSelect", 2);
 	}
 

@@ -10,26 +10,15 @@ using Xunit;
 
 /// <summary>
 /// Each test starts on a fresh engine: no objects, time at zero, its own PlayerPrefs file, the
-/// stand-ins cleared, the game server stand-in reachable through the host override. Game code must
+/// stand-ins cleared, its own empty game server stand-in reachable through the host override. Game code must
 /// not have logged an exception by the end.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
-	static GameServer.Server _server;
 	protected readonly string PrefsPath = Path.GetTempFileName();
 
-	protected static GameServer.Server Server
-	{
-		get
-		{
-			if(_server == null)
-			{
-				_server = new GameServer.Server(FreePort());
-				_server.Start();
-			}
-			return _server;
-		}
-	}
+	/// <summary>The test's own game server stand-in, empty at the start.</summary>
+	protected static GameServer.Server Server;
 
 	static int FreePort()
 	{
@@ -56,8 +45,11 @@ public abstract class GameTest : IDisposable
 	{
 		File.Delete(PrefsPath);
 		PlayerPrefs.Path = PrefsPath;
+		Server = new GameServer.Server(FreePort());
+		Server.Start();
 		WWW.HostOverride = "127.0.0.1:" + Server.Port;
 		UnityEngine.Debug.Quiet = true;
+		UnityEngine.Random.InitState(1);
 		Host.Reset();
 		Soomla.Store.SoomlaStore.Reset();
 		GooglePlayGames.PlayGamesPlatform.Reset();
@@ -66,12 +58,15 @@ public abstract class GameTest : IDisposable
 		GoogleAnalytics.Reset();
 		InstagramShare.Reset();
 		SetStatic(typeof(BootSequence), "_hasBooted", false);
+		SetStatic(typeof(PlayerService), "_cache", new System.Collections.Generic.Dictionary<int, JSONObject>());
+		SetStatic(typeof(PlayerService), "_requests", 0);
 	}
 
 	public virtual void Dispose()
 	{
-		Assert.Empty(Host.Errors);
+		Server.Dispose();
 		File.Delete(PrefsPath);
+		Assert.Empty(Host.Errors);
 	}
 
 	protected static void SetStatic(Type type, string field, object value)

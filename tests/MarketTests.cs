@@ -16,7 +16,6 @@ public abstract class ShopTest : GameTest
 
 	protected ShopTest()
 	{
-		Server.Currency = null;
 		SetStatic(typeof(Loading), "isShowing", false);
 	}
 
