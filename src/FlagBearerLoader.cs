@@ -17,9 +17,13 @@ public class FlagBearerLoader
 		new Thread(Load).Start();
 	}
 
+	/// <summary>
+	/// The table is replaced whole at the end, so a mountain counts as loaded only with all its
+	/// medals.
+	/// </summary>
 	private void Load()
 	{
-		if(FlagBearers == null) FlagBearers = new Dictionary<Mountain, Dictionary<Medal, GhostData>>();
+		var loaded = FlagBearers == null ? new Dictionary<Mountain, Dictionary<Medal, GhostData>>() : new Dictionary<Mountain, Dictionary<Medal, GhostData>>(FlagBearers);
 
 		foreach(KeyValuePair<string, string> file in inData)
 		{
@@ -27,12 +31,13 @@ public class FlagBearerLoader
 			Mountain m = (Mountain)Enum.Parse(typeof(Mountain), name[0], true);
 			Medal medal = (Medal)Enum.Parse(typeof(Medal), name[1], true);
 
-			if(!FlagBearers.ContainsKey(m)) FlagBearers[m] = new Dictionary<Medal, GhostData>();
+			if(!loaded.ContainsKey(m)) loaded[m] = new Dictionary<Medal, GhostData>();
 
 			// Gold, Silver and Bronze are the last three medals: ids -1, -2 and -3.
-			FlagBearers[m][medal] = new GhostData(medal - Medal.Gold - 1, GhostService.ProcessUncompressedData(file.Value));
+			loaded[m][medal] = new GhostData(medal - Medal.Gold - 1, GhostService.ProcessUncompressedData(file.Value));
 		}
 
+		FlagBearers = loaded;
 		IsDone = true;
 	}
 }

@@ -17,15 +17,16 @@ public class Signal
 	}
 
 	private List<Listener> _listeners = new List<Listener>();
-	private Type _type;
 
 	public Signal()
 	{
 	}
 
+	/// <summary>
+	/// The type names what Dispatch carries; handlers are matched by name, as SendMessage does.
+	/// </summary>
 	public Signal(Type type)
 	{
-		_type = type;
 	}
 
 	public void Add(GameObject target, string method)

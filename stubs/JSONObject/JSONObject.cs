@@ -71,8 +71,6 @@ public class JSONObject
 
 	public void AddField(string name, string value) { AddField(name, new JSONObject(Type.STRING) { str = value }); }
 	public void AddField(string name, float value) { AddField(name, new JSONObject(Type.NUMBER) { n = value }); }
-	public void AddField(string name, int value) { AddField(name, (float)value); }
-	public void AddField(string name, bool value) { AddField(name, new JSONObject(Type.BOOL) { b = value }); }
 
 	/// <summary>Sets a field. A non-object becomes an OBJECT (array items get keys "0", "1", ...).</summary>
 	public void AddField(string name, JSONObject value)

@@ -97,18 +97,17 @@ namespace Spine
 [RequireComponent(typeof(MeshRenderer))]
 public class SkeletonAnimation : MonoBehaviour
 {
-	/// <summary>Placeholder for the art: what loops when set by AnimationName (the other calls say).</summary>
-	public static readonly HashSet<string> Looping = new HashSet<string> { "idle", "idleclosed", "idleopen", "cheer", "cheer2", "cheer3", "wave" };
-
 	public readonly Spine.Skeleton skeleton = new Spine.Skeleton();
 	public readonly Spine.AnimationState state = new Spine.AnimationState();
 	public bool freeze;
+	/// <summary>Whether an animation set by AnimationName loops.</summary>
+	public bool loop;
 
 	/// <summary>Track 0's animation; another name plays at once (null is ignored).</summary>
 	public string AnimationName
 	{
 		get { return state.GetCurrent(0)?.Name; }
-		set { if (value != null && value != AnimationName) state.SetAnimation(0, value, Looping.Contains(value)); }
+		set { if (value != null && value != AnimationName) state.SetAnimation(0, value, loop); }
 	}
 
 	void Update() { if (!freeze) state.Update(Time.deltaTime); }

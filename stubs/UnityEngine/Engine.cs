@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : _delta; } }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		/// <summary>The host's real clock: unscaled seconds since it started.</summary>
 		public static float realtimeSinceStartup { get; private set; }
@@ -35,7 +34,6 @@ namespace UnityEngine
 
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
 			_delta = dt * timeScale;
 			time += _delta;
 			realtimeSinceStartup += dt;
@@ -79,7 +77,6 @@ namespace UnityEngine
 	{
 		public Vector2 position;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	/// <summary>This frame's touches, reported by the host.</summary>
@@ -120,10 +117,8 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Put(key, value); }
-		public static void SetFloat(string key, float value) { Put(key, value); }
 		public static void SetString(string key, string value) { Put(key, value); }
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); Save(); }

@@ -166,21 +166,19 @@ namespace UnityEngine
 				if (awake && gameObject.activeInHierarchy) Host.EnableChanged(this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
 	}
 
 	/// <summary>A game script: messages by name and coroutines.</summary>
 	public class MonoBehaviour : Behaviour
 	{
-		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return Host.StartCoroutine(this, (IEnumerator)Host.FindMethod(GetType(), methodName, null).Invoke(this, null), methodName);
+			return Host.StartCoroutine(this, (IEnumerator)Host.FindMethod(GetType(), methodName, null).Invoke(this, null));
 		}
 
-		public void StopCoroutine(string methodName) { Host.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
+		public void StopAllCoroutines() { Host.StopCoroutines(this); }
 	}
 
 	/// <summary>Position, rotation and scale in a parent-child hierarchy.</summary>
@@ -215,8 +213,6 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		internal IEnumerable<Transform> Subtree()
@@ -243,7 +239,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
 	/// <summary>A 2D collider; its box is centred on its object.</summary>
 	public class Collider2D : Behaviour
 	{
-		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
@@ -41,9 +40,7 @@ namespace UnityEngine
 		public float angularVelocity;
 		public bool isKinematic;
 		public float drag;
-		public float angularDrag = 0.05f;
 		public float mass = 1f;
-		public float gravityScale = 1f;
 
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 
@@ -62,7 +59,6 @@ namespace UnityEngine
 	public struct JointMotor2D
 	{
 		public float motorSpeed { get; set; }
-		public float maxMotorTorque { get; set; }
 	}
 
 	/// <summary>A wheel joint with its motor.</summary>
@@ -83,8 +79,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
-		public float distance;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
@@ -109,7 +103,7 @@ namespace UnityEngine
 			foreach (Collider2D c in Colliders(layerMask))
 			{
 				float t = Enter(c.bounds, start, end);
-				if (t < bestT) { bestT = t; best = new RaycastHit2D { collider = c, point = start + (end - start) * t, distance = (end - start).magnitude * t }; }
+				if (t < bestT) { bestT = t; best = new RaycastHit2D { collider = c }; }
 			}
 			return best;
 		}

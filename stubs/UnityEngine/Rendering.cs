@@ -119,14 +119,12 @@ namespace UnityEngine
 	/// <summary>A sound (art: a blank placeholder named by the host).</summary>
 	public class AudioClip : Object
 	{
-		public float length = 1f;
 	}
 
 	/// <summary>Plays clips: holds what it plays and whether it is playing.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public bool loop;
 		public bool isPlaying { get; private set; }
 		/// <summary>The clips played once through PlayOneShot, in order.</summary>
