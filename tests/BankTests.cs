@@ -11,18 +11,18 @@ public class BankTests : ShopTest
 	CoinItemView[] Bank()
 	{
 		GameObject s = Scene();
-		Set(Part<Loading>(s), "animation", Part<MeshRenderer>(s).gameObject.AddComponent<tk2dSpriteAnimator>(), "bg", Part<tk2dSprite>(s),
-			"text", _loading = Part<tk2dTextMesh>(s));
+		Set(Make<Loading>(null, s), "animation", Make<MeshRenderer>(null, s).gameObject.AddComponent<tk2dSpriteAnimator>(), "bg", Make<tk2dSprite>(null, s),
+			"text", _loading = Make<tk2dTextMesh>(null, s));
 		var view = new GameObject("CoinItem");
 		view.SetActive(false);
 		var item = view.AddComponent<CoinItemView>();
-		Set(item, "PriceField", Part<tk2dTextMesh>(view), "CoinsField", Part<tk2dTextMesh>(view), "ItemImage", Part<tk2dSprite>(view),
-			"CoinIcon", Part<tk2dSprite>(view), "BuyButton", Button(view));
+		Set(item, "PriceField", Make<tk2dTextMesh>(null, view), "CoinsField", Make<tk2dTextMesh>(null, view), "ItemImage", Make<tk2dSprite>(null, view),
+			"CoinIcon", Make<tk2dSprite>(null, view), "BuyButton", Button(view));
 		Host.Prefab(view);
-		var items = Part<CoinItemsController>(s);
+		var items = Make<CoinItemsController>(null, s);
 		Set(items, "CoinItem", item, "ContentContainer", s);
-		Set(Part<BankController>(s), "_coinItems", items, "BankButton", Button(s), "BankCloseButton", Button(s), "BankModal", new GameObject("Modal"),
-			"LoadingMessage", Part<tk2dTextMesh>(s));
+		Set(Make<BankController>(null, s), "_coinItems", items, "BankButton", Button(s), "BankCloseButton", Button(s), "BankModal", new GameObject("Modal"),
+			"LoadingMessage", Make<tk2dTextMesh>(null, s));
 		s.SetActive(true);
 		Host.Step(2);
 		return s.GetComponentsInChildren<CoinItemView>().OrderBy(v => -v.transform.position.y * 10 + v.transform.position.x).ToArray();
@@ -55,7 +55,7 @@ public class BankTests : ShopTest
 		Assert.Equal(1, PlayerPrefs.GetInt("noads"));
 
 		// After a reinstall the store's no-ads purchase is recovered and not offered again.
-		PlayerPrefs.DeleteKey("noads");
+		PlayerPrefs.SetInt("noads", 0);
 		Object.Destroy(GameObject.Find("Scene"));
 		Assert.Equal(5, Bank().Length);
 		Assert.Equal(1, PlayerPrefs.GetInt("noads"));
@@ -66,7 +66,7 @@ public class BankTests : ShopTest
 	{
 		string list = "[{\"id\": \"1\", \"identifier\": \"com.lorranor.yak.coins1\", \"coins\": \"999\"}]";
 		Server.Currency = list;
-		Part<CurrencyService>(null).gameObject.SetActive(true);
+		Make<CurrencyService>().gameObject.SetActive(true);
 		Assert.Equal(750, MarketConstants.GetCurrencies()["com.lorranor.yak.coins1"].coins);
 		Assert.True(Host.StepUntil(() => MarketConstants.GetCurrencies().Count == 1, 5f));
 		Assert.Equal(999, MarketConstants.GetCurrencies()["com.lorranor.yak.coins1"].coins);
@@ -75,7 +75,7 @@ public class BankTests : ShopTest
 		Server.Currency = null;
 		Host.Reset();
 		MarketConstants.ClearCurrencies();
-		Part<CurrencyService>(null).gameObject.SetActive(true);
+		Make<CurrencyService>().gameObject.SetActive(true);
 		Host.StepSeconds(1);
 		Assert.Equal(list, PlayerPrefs.GetString("currency"));
 		Assert.Equal(999, MarketConstants.GetCurrencies()["com.lorranor.yak.coins1"].coins);

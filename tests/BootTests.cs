@@ -7,10 +7,7 @@ public class BootTests : GameTest
 	[Fact]
 	public void BootingLoadsStableWithServicesAndModelsSetUp()
 	{
-		new PlayerService();
-		PlayerService.CreateNewPlayer("Ann", "Bo", Country.Spain, new List<YakSkinItem>(), new Dictionary<YakSkinItemClass, Color> {
-			[YakSkinItemClass.PlayerHair] = Color.white, [YakSkinItemClass.PlayerSkin] = Color.white,
-			[YakSkinItemClass.YakFur] = Color.white, [YakSkinItemClass.YakBones] = Color.white });
+		NewRacer();
 		int stored = PlayerModel.id;
 		PlayerPrefs.Reload();
 

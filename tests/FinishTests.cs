@@ -6,13 +6,14 @@ using Xunit;
 public class FinishTests : GameTest
 {
 	RaceScene S;
-	RaceProbe Ranks, Medals, Unlocks;
+	Probe Ranks, Medals, Unlocks;
 
 	static tk2dTextMesh Text(string name) { return GameObject.Find(name).GetComponent<tk2dTextMesh>(); }
 
 	/// <summary>The Play scene with the finish panel, the leaderboard service, the counters and the time view.</summary>
 	void Scene(int racer = 0)
 	{
+		new FlagBearerModel();
 		S = new RaceScene();
 		if(racer != 0) PlayerService.SelectPlayer(racer);
 		var h = new GameObject("Results");
@@ -26,9 +27,9 @@ public class FinishTests : GameTest
 		if(GameObject.Find("SceneManager") == null) Make<SceneManager>().gameObject.SetActive(true);
 		SetStatic(typeof(AdService), "_lastAdTime", 0f);
 		GhostController.Ghosts.Clear();
-		Ranks = RaceProbe.On(LeaderboardService.ON_RANK_FETCHED);
-		Medals = RaceProbe.On(FinishPanelController.NEW_MEDAL_ACHEIVED);
-		Unlocks = RaceProbe.On(FinishPanelController.NEW_MOUNTAIN_UNLOCKED);
+		Ranks = Probe.On(LeaderboardService.ON_RANK_FETCHED);
+		Medals = Probe.On(FinishPanelController.NEW_MEDAL_ACHEIVED);
+		Unlocks = Probe.On(FinishPanelController.NEW_MOUNTAIN_UNLOCKED);
 	}
 
 	/// <summary>Rides for the seconds after the count-in, finishes and waits for the ranks asked.</summary>
@@ -59,7 +60,7 @@ public class FinishTests : GameTest
 	{
 		Rivals();
 		Scene();
-		RaceProbe records = RaceProbe.On(FinishPanelController.NEW_RECORD_SET_SIGNAL);
+		Probe records = Probe.On(FinishPanelController.NEW_RECORD_SET_SIGNAL);
 		Assert.True(PlayerModel.id < 0);
 		Assert.True(Host.StepUntil(() => GameController.IsPlaying, 4f));
 		Host.Trigger(S.Rider.gameObject, S.Level("Deathpoint"));
@@ -108,13 +109,14 @@ public class FinishTests : GameTest
 	[Fact]
 	public void EachEndingIsChosenOnceAsTheRecordsGrowAndTheMarketLeavesWithoutAnAd()
 	{
-		new FlagBearerModel();
 		Scene();
-		RaceProbe endings = RaceProbe.On(FinishPanelController.ON_GAME_COMPLETE);
+		Probe endings = Probe.On(FinishPanelController.ON_GAME_COMPLETE);
+		var timer = GameObject.Find("Timer").GetComponent<Timer>();
 		void Finish(Mountain m, Medal medal)
 		{
 			ProgressModel.CurrentMountain = m;
-			Timer.OnTimerFinishSignal.Dispatch(FlagBearerModel.GetFlagBearerTime(m, medal));
+			Host.Set(timer, "_time", FlagBearerModel.GetFlagBearerTime(m, medal));
+			GameController.Finish();
 		}
 		Finish(Mountain.Raptor, Medal.Gold);
 		Assert.Empty(endings.Got);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -7,6 +8,26 @@ using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Listens to signals (handler "On"): each probe keeps what its signals carried, and Log what every
+/// probe heard, in order, as its name and the value (a racer as its id).
+/// </summary>
+public class Probe : MonoBehaviour
+{
+	public static readonly List<string> Log = new List<string>();
+	public readonly List<object> Got = new List<object>();
+	void On(object v) { Got.Add(v); Log.Add(name + (v is PlayerObj p ? p.id : v)); }
+
+	/// <summary>A new probe on the signal, or the named one already there.</summary>
+	public static Probe On(Signal signal, string name = null)
+	{
+		GameObject go = name == null ? null : GameObject.Find(name);
+		Probe p = go != null ? go.GetComponent<Probe>() : new GameObject(name ?? "Probe").AddComponent<Probe>();
+		signal.Add(p.gameObject, "On");
+		return p;
+	}
+}
 
 /// <summary>
 /// Each test starts on a fresh engine: no objects, time at zero, its own PlayerPrefs file, the
@@ -81,6 +102,22 @@ public abstract class GameTest : IDisposable
 		if(parent != null) go.transform.parent = parent.transform;
 		else go.SetActive(false);
 		return go.AddComponent<T>();
+	}
+
+	/// <summary>Steps frames with a short real sleep until the condition holds: work on other threads.</summary>
+	protected static void Until(Func<bool> done)
+	{
+		for(var end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; System.Threading.Thread.Sleep(1)) Host.Step();
+		Assert.True(done());
+	}
+
+	/// <summary>The racer service built on the stored racers, and a new racer selected in the skin, white but for the hair and fur given.</summary>
+	internal static void NewRacer(string rider = "Rider", string yak = "Yak", Country country = Country.Norway, List<YakSkinItem> skin = null, Color? hair = null, Color? fur = null)
+	{
+		Color w = Color.white;
+		new PlayerService();
+		PlayerService.CreateNewPlayer(rider, yak, country, skin ?? new List<YakSkinItem>(), new Dictionary<YakSkinItemClass, Color> {
+			[YakSkinItemClass.PlayerHair] = hair ?? w, [YakSkinItemClass.PlayerSkin] = w, [YakSkinItemClass.YakFur] = fur ?? w, [YakSkinItemClass.YakBones] = w });
 	}
 
 	/// <summary>Boots through the start's objects until the first scene is loaded.</summary>

@@ -23,14 +23,9 @@ public abstract class ShopTest : GameTest
 	{
 		var root = new GameObject("Scene");
 		root.SetActive(false);
-		InputManager input = Part<InputManager>(root);
+		InputManager input = Make<InputManager>(null, root);
 		Set(input, "cam", input.gameObject.AddComponent<Camera>(), "Layer", (LayerMask)(-1));
 		return root;
-	}
-
-	protected static T Part<T>(GameObject parent) where T : Component
-	{
-		return Make<T>(typeof(T).Name, parent);
 	}
 
 	/// <summary>Sets serialized fields given as name, value, name, value...</summary>
@@ -48,7 +43,7 @@ public abstract class ShopTest : GameTest
 
 	protected ClickButton Button(GameObject parent)
 	{
-		ClickButton b = Part<ClickButton>(parent);
+		ClickButton b = Make<ClickButton>(null, parent);
 		Place(b.gameObject).AddComponent<tk2dSprite>();
 		return b;
 	}
@@ -56,19 +51,11 @@ public abstract class ShopTest : GameTest
 	/// <summary>A new racer in each class's default item, selected, given the coins.</summary>
 	protected static int Racer(int coins)
 	{
-		new PlayerService();
 		var skin = new List<YakSkinItem>();
-		var colors = new Dictionary<YakSkinItemClass, Color>();
-		foreach(YakSkinItemClass c in Enum.GetValues(typeof(YakSkinItemClass)))
-		{
-			skin.AddRange(MarketConstants.GetAllItemsInClass(c, 1));
-			colors[c] = Color.white;
-		}
-		PlayerProfileService.CreateNewPlayer("Rider", "Yak", Country.France, skin, colors);
-		int id = PlayerService.GetPlayerIDs().Min();
-		PlayerService.SelectPlayer(id);
+		foreach(YakSkinItemClass c in Enum.GetValues(typeof(YakSkinItemClass))) skin.AddRange(MarketConstants.GetAllItemsInClass(c, 1));
+		NewRacer("Rider", "Yak", Country.France, skin);
 		PlayerModel.AddCoins(coins);
-		return id;
+		return PlayerModel.id;
 	}
 }
 
@@ -84,43 +71,43 @@ public class MarketTests : ShopTest
 	void Market()
 	{
 		GameObject s = Scene();
-		var spine = Part<SpineSkinController>(s);
+		var spine = Make<SpineSkinController>(null, s);
 		_skeleton = spine.gameObject.AddComponent<SkeletonAnimation>().skeleton;
-		var tabs = Part<MarketItemClassSwitchController>(s);
+		var tabs = Make<MarketItemClassSwitchController>(null, s);
 		foreach(YakSkinItemClass c in new[] { PlayerHead, PlayerGear, YakHead })
 		{
-			var tab = Part<MarketSwitchItem>(tabs.gameObject);
+			var tab = Make<MarketSwitchItem>(null, tabs.gameObject);
 			Host.Set(tab, "id", c);
-			Set(tab.GetComponent<SwitchButton>(), "OnGraphic", Part<tk2dSprite>(tab.gameObject), "OffGraphic", Part<tk2dSprite>(tab.gameObject));
+			Set(tab.GetComponent<SwitchButton>(), "OnGraphic", Make<tk2dSprite>(null, tab.gameObject), "OffGraphic", Make<tk2dSprite>(null, tab.gameObject));
 			_tabs[c] = Place(tab.gameObject);
 		}
-		var browse = Part<MarketItemBrowseController>(s);
+		var browse = Make<MarketItemBrowseController>(null, s);
 		Set(browse, "RightButton", _right = Button(s), "LeftButton", _left = Button(s));
 
 		var row = new GameObject("Row");
 		row.SetActive(false);
 		var item = row.AddComponent<ShoppingListItem>();
-		Set(item, "deleteButton", Button(row), "priceText", Part<tk2dTextMesh>(row), "labelText", Part<tk2dTextMesh>(row));
+		Set(item, "deleteButton", Button(row), "priceText", Make<tk2dTextMesh>(null, row), "labelText", Make<tk2dTextMesh>(null, row));
 		Host.Prefab(row);
 		_rows = new GameObject("Rows");
 		_rows.transform.parent = s.transform;
-		var scroller = Part<ScrollerController>(s);
-		Set(scroller, "ScrollBar", Part<tk2dUIScrollbar>(s), "ScrollableArea", Part<tk2dUIScrollableArea>(s), "NuggetDown", Part<tk2dSlicedSprite>(s),
-			"NuggetUp", Part<tk2dSlicedSprite>(s), "Nugget", Part<tk2dSlicedSprite>(s));
-		var list = Part<ShoppingListController>(s);
-		Set(list, "ListItemPrefab", item, "TotalCostText", _total = Part<tk2dTextMesh>(s), "ContentContainer", _rows, "ScrollControl", scroller);
+		var scroller = Make<ScrollerController>(null, s);
+		Set(scroller, "ScrollBar", Make<tk2dUIScrollbar>(null, s), "ScrollableArea", Make<tk2dUIScrollableArea>(null, s), "NuggetDown", Make<tk2dSlicedSprite>(null, s),
+			"NuggetUp", Make<tk2dSlicedSprite>(null, s), "Nugget", Make<tk2dSlicedSprite>(null, s));
+		var list = Make<ShoppingListController>(null, s);
+		Set(list, "ListItemPrefab", item, "TotalCostText", _total = Make<tk2dTextMesh>(null, s), "ContentContainer", _rows, "ScrollControl", scroller);
 
-		var detail = Part<ItemDetailView>(s);
-		Set(detail, "LabelText", _label = Part<tk2dTextMesh>(s), "PriceText", _price = Part<tk2dTextMesh>(s));
-		_class = Part<ItemDetailController>(s).GetComponent<tk2dTextMesh>();
-		var warning = Part<AdWarningController>(s);
+		var detail = Make<ItemDetailView>(null, s);
+		Set(detail, "LabelText", _label = Make<tk2dTextMesh>(null, s), "PriceText", _price = Make<tk2dTextMesh>(null, s));
+		_class = Make<ItemDetailController>(null, s).GetComponent<tk2dTextMesh>();
+		var warning = Make<AdWarningController>(null, s);
 		Host.Set(warning, "ConfirmButton", _confirm = Button(warning.gameObject));
 		(_warning = warning.gameObject).SetActive(false);
-		Host.Set(Part<PurseController>(s), "TextField", _purse = Part<tk2dTextMesh>(s));
+		Host.Set(Make<PurseController>(null, s), "TextField", _purse = Make<tk2dTextMesh>(null, s));
 
-		Set(Part<MarketController>(s), "SpineSkin", spine, "ItemClassSwitchController", tabs, "ItemBrowseController", browse, "ShoppingList", list,
+		Set(Make<MarketController>(null, s), "SpineSkin", spine, "ItemClassSwitchController", tabs, "ItemBrowseController", browse, "ShoppingList", list,
 			"ItemDetail", detail, "WearButton", _wear = Button(s), "ResetButton", _reset = Button(s), "BuyButton", _buy = Button(s),
-			"BackButton", _back = Button(s), "AdButton", _ad = Button(s), "OwnedSprite", Part<tk2dSprite>(s), "AdWarning", _warning,
+			"BackButton", _back = Button(s), "AdButton", _ad = Button(s), "OwnedSprite", Make<tk2dSprite>(null, s), "AdWarning", _warning,
 			"BankModal", new GameObject("Bank"));
 		s.SetActive(true);
 		Host.Step(2);

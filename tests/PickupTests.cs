@@ -103,7 +103,7 @@ public class PickupTests : GameTest
 		S = new RaceScene();
 		S.Root.AddComponent<CoinCounter>();
 		CoinCollectable near = Pickup<CoinCollectable>(200, 100), far = Pickup<CoinCollectable>(2000);
-		RaceProbe stats = RaceProbe.On(CoinCounter.ON_COIN_STATS_UPDATED);
+		Probe stats = Probe.On(CoinCounter.ON_COIN_STATS_UPDATED);
 		Assert.True(Host.StepUntil(() => GameController.IsPlaying, 4f));
 		Powerups();
 		Activate(PowerupType.Magnet);
@@ -126,7 +126,7 @@ public class PickupTests : GameTest
 		S.Root.AddComponent<CoinCounter>();
 		Powerups();
 		CoinCollectable coin = Pickup<CoinCollectable>(0);
-		RaceProbe ended = RaceProbe.On(PlayerPowerupController.ON_POWERUP_DEACTIVATED);
+		Probe ended = Probe.On(PlayerPowerupController.ON_POWERUP_DEACTIVATED);
 		SpinTo(PowerupType.FreeSpin);
 		Assert.True(SpinText.enabled && Wheel.isKinematic);
 		Activate(PowerupType.Doubler);
@@ -163,7 +163,7 @@ public class PickupTests : GameTest
 			boxes.Add(b.gameObject);
 		}
 		level.SetActive(true);
-		RaceProbe deaths = RaceProbe.On(GameController.ON_DEATH_SIGNAL);
+		Probe deaths = Probe.On(GameController.ON_DEATH_SIGNAL);
 		Assert.True(Host.StepUntil(() => GameController.IsPlaying, 4f));
 
 		Pick<AppleCollectable>();
@@ -215,21 +215,15 @@ public class PickupTests : GameTest
 		return c;
 	}
 
-	/// <summary>Steps frames in real time: ghosts are packed and unpacked on their own threads.</summary>
-	static void Until(System.Func<bool> done)
-	{
-		for(var end = System.DateTime.Now.AddSeconds(10); !done() && System.DateTime.Now < end; System.Threading.Thread.Sleep(1)) Host.Step();
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void ARecordRunSavesAndUploadsItsGhostAndASlowerOneDoesNotWithTheirPlacesAmongTheGhosts()
 	{
 		new FlagBearerModel();
+		var loaded = Probe.On(FlagBearerModel.ON_LOAD_END);
 		FlagBearerModel.Load(Mountain.Tutorial);
-		Until(() => FlagBearerModel.HasLoadedData(Mountain.Tutorial));
+		Until(() => loaded.Got.Count == 1);
 		new GhostService();
-		RaceProbe record = null, place = null;
+		Probe record = null, place = null;
 		tk2dTextMesh message = null;
 		SkeletonAnimation spine = null;
 		// The finish panel listens first: it stores the new best before the ghosts hear of the finish.
@@ -249,8 +243,8 @@ public class PickupTests : GameTest
 			Host.Set(ghosts, "PlayerSpine", spine = S.Add<SkeletonAnimation>("Spine", S.Rider.gameObject));
 			Part<PositionalCounter>(h, "Place");
 			h.SetActive(true);
-			record = RaceProbe.On(GhostController.ON_NEW_RECORD_SET);
-			place = RaceProbe.On(PositionalCounter.ON_FINISH_POSITION_UPDATED);
+			record = Probe.On(GhostController.ON_NEW_RECORD_SET);
+			place = Probe.On(PositionalCounter.ON_FINISH_POSITION_UPDATED);
 			Assert.True(Host.StepUntil(() => GameController.IsPlaying, 4f));
 		}
 

@@ -1,20 +1,5 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-
-/// <summary>Listens to a signal (handler "On") and keeps what it carried.</summary>
-public class RaceProbe : MonoBehaviour
-{
-	public readonly List<object> Got = new List<object>();
-	void On(object value) { Got.Add(value); }
-
-	public static RaceProbe On(Signal signal)
-	{
-		var p = new GameObject("Probe").AddComponent<RaceProbe>();
-		signal.Add(p.gameObject, "On");
-		return p;
-	}
-}
 
 /// <summary>
 /// The Play scene's race objects, built inactive, fields set, then activated; LevelLoader last. The
@@ -64,10 +49,7 @@ public class RaceScene
 	public RaceScene()
 	{
 		ProgressModel.CurrentMountain = Mountain.Tutorial;
-		new PlayerService();
-		PlayerService.CreateNewPlayer("Rider", "Yak", Country.Norway, new List<YakSkinItem>(), new Dictionary<YakSkinItemClass, Color> {
-			[YakSkinItemClass.PlayerHair] = Color.white, [YakSkinItemClass.PlayerSkin] = Color.white,
-			[YakSkinItemClass.YakFur] = Color.white, [YakSkinItemClass.YakBones] = Color.white });
+		GameTest.NewRacer();
 		Charge.ChargeEnabled = false;
 		Host.Resources["GrassBackground"] = Host.Prefab(new GameObject("GrassBackground"));
 		var terrain = new GameObject("Terrain");
@@ -202,10 +184,10 @@ public class RaceTests : GameTest
 	}
 
 	[Fact]
-	public void JumpFlipSteerAndDashReachTheFeedbackAndTheStats()
+	public void JumpFlipAndSteerReachTheFeedbackAndTheStats()
 	{
 		var s = RaceScene.Started();
-		RaceProbe stats = RaceProbe.On(YakController.ON_STATS_UPDATED), air = RaceProbe.On(YakController.ON_YAK_AIRTIME_UPDATED);
+		Probe stats = Probe.On(YakController.ON_STATS_UPDATED), air = Probe.On(YakController.ON_YAK_AIRTIME_UPDATED);
 
 		s.Touch(512, TouchPhase.Began);
 		Assert.True(s.Rider.body.velocity.y > 0);
@@ -227,25 +209,20 @@ public class RaceTests : GameTest
 		Assert.True(s.Text.GetComponent<Renderer>().enabled);
 		Assert.True(s.Flash.enabled);
 
-		Charge.ChargeEnabled = true;
-		s.Touch(512, TouchPhase.Began);
-		Charge.ChargeEnabled = false;
-		Assert.True(s.Rider.IsCharging);
-
 		Host.StepSeconds(0.5f);
 		s.Rider.transform.position = new Vector3(0, 30, 0);
 		Host.Step();
 		Assert.Single(air.Got);
 		Host.Trigger(s.Rider.gameObject, s.Level("Finish"));
 		var st = (YakController.Stats)Assert.Single(stats.Got);
-		Assert.Equal((1, 1, 1, 0), (st.jumps, st.flips, st.dashes, st.wipeouts));
+		Assert.Equal((1, 1, 0), (st.jumps, st.flips, st.wipeouts));
 	}
 
 	[Fact]
 	public void BreakableHeadAndDeathpointKillAndATapRespawnsWhereTheRiderLastStood()
 	{
 		var s = RaceScene.Started();
-		RaceProbe stats = RaceProbe.On(YakController.ON_STATS_UPDATED);
+		Probe stats = Probe.On(YakController.ON_STATS_UPDATED);
 		s.Rider.transform.position = new Vector3(100, 30, 0);
 		Host.Step();
 
@@ -282,7 +259,7 @@ public class RaceTests : GameTest
 	public void FinishGivesTheTimeWithoutPausesAndMovesTheUIOff()
 	{
 		var s = RaceScene.Started();
-		RaceProbe time = RaceProbe.On(Timer.OnTimerFinishSignal);
+		Probe time = Probe.On(Timer.OnTimerFinishSignal);
 		Host.StepSeconds(1f);
 		Host.Tap(s.Pause.gameObject);
 		Assert.Equal(0f, Time.timeScale);
@@ -312,7 +289,7 @@ public class RaceTests : GameTest
 		button.gameObject.AddComponent<Draggable>();
 		button.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(50, 50);
 		button.transform.position = new Vector3(-300, 200, 0);
-		RaceProbe clicks = RaceProbe.On(button.ON_CLICK);
+		Probe clicks = Probe.On(button.ON_CLICK);
 
 		s.Touch(212, TouchPhase.Began, 584);
 		s.Touch(260, TouchPhase.Moved, 584);

@@ -4,29 +4,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Notes what a signal dispatched, under its object's name.</summary>
-public class RacerProbe : MonoBehaviour
-{
-	public static List<string> Log = new List<string>();
-	void Note(object v) { Log.Add(name + (v is PlayerObj p ? p.id : v)); }
-}
-
 public class RacerTests : GameTest
 {
 	static readonly Color Hair = new Color(0.1f, 0.2f, 0.3f, 1f);
 
-	static Dictionary<YakSkinItemClass, Color> Cols() => new Dictionary<YakSkinItemClass, Color> {
-		[YakSkinItemClass.PlayerHair] = Hair, [YakSkinItemClass.PlayerSkin] = Color.white,
-		[YakSkinItemClass.YakFur] = Color.black, [YakSkinItemClass.YakBones] = Color.white };
-
 	static List<YakSkinItem> Skin() => new List<YakSkinItem> { YakSkinItem.PlayerHead_Default, YakSkinItem.PlayerEyes_Default };
 
-	static void Listen(Signal s, string label)
-	{
-		var go = GameObject.Find(label) ?? Make<RacerProbe>(label).gameObject;
-		go.SetActive(true);
-		s.Add(go, "Note");
-	}
+	/// <summary>A new racer in the skin given (else the default head and eyes), black-furred, with the hair colour.</summary>
+	static void New(string rider, string yak, Country country, List<YakSkinItem> skin = null) => NewRacer(rider, yak, country, skin ?? Skin(), Hair, Color.black);
 
 	/// <summary>A new start (prefs read again, service built anew); wiped first: another device.</summary>
 	void Restart(bool wipe = false)
@@ -39,15 +24,15 @@ public class RacerTests : GameTest
 	/// <summary>Creates a racer and registers it as the finish panel does; answers the id assigned.</summary>
 	static int Register(string rider)
 	{
-		PlayerService.CreateNewPlayer(rider, "Yak", Country.Norway, Skin(), Cols());
-		RacerProbe.Log.Clear();
-		Listen(PlayerService.ON_PLAYER_CREATED_START, "start");
-		Listen(PlayerService.ON_PLAYER_CREATED, "created");
-		Listen(PlayerService.ON_PLAYER_ID_ASSIGNED, "id");
+		New(rider, "Yak", Country.Norway);
+		Probe.Log.Clear();
+		Probe.On(PlayerService.ON_PLAYER_CREATED_START, "start");
+		Probe.On(PlayerService.ON_PLAYER_CREATED, "created");
+		Probe.On(PlayerService.ON_PLAYER_ID_ASSIGNED, "id");
 		Coroutiner.StartCoroutine(PlayerService.AssignLocalPlayerID(PlayerModel.riderName, PlayerModel.yakName, PlayerModel.nationality, PlayerModel.skin, PlayerModel.colors));
-		Assert.True(Host.StepUntil(() => RacerProbe.Log.Count == 3, 10f));
-		string id = RacerProbe.Log[2].Substring(2);
-		Assert.Equal(new[] { "start", "created" + id, "id" + id }, RacerProbe.Log);
+		Assert.True(Host.StepUntil(() => Probe.Log.Count == 3, 10f));
+		string id = Probe.Log[2].Substring(2);
+		Assert.Equal(new[] { "start", "created" + id, "id" + id }, Probe.Log);
 		return int.Parse(id);
 	}
 
@@ -74,7 +59,7 @@ public class RacerTests : GameTest
 	public void ACreatedRacerIsStoredSelectedAndKeptAfterARestart()
 	{
 		Restart();
-		PlayerService.CreateNewPlayer("Ann", "Bo", Country.Spain, Skin(), Cols());
+		New("Ann", "Bo", Country.Spain);
 		int ann = PlayerModel.id;
 		Assert.True(ann < -3 && PlayerModel.initiated);
 		Assert.Same(PlayerModel.instance, PlayerProfileService.PlayerObj);
@@ -84,7 +69,7 @@ public class RacerTests : GameTest
 		PlayerModel.AddDeath(Death.HitHead);
 		PlayerModel.AddDeath(Death.BoxCollision);
 		PlayerModel.OnGameComplete(2);
-		PlayerService.CreateNewPlayer("Cy", "Di", Country.Italy, new List<YakSkinItem>(), Cols());
+		New("Cy", "Di", Country.Italy, new List<YakSkinItem>());
 		Assert.Equal((ann - 1, 0), (PlayerModel.id, PlayerModel.coins));
 
 		Restart();
@@ -112,8 +97,8 @@ public class RacerTests : GameTest
 		var indicator = Make<ColorIndicator>("Indicator");
 		var sprite = indicator.gameObject.AddComponent<tk2dSprite>();
 		Host.Set(indicator, "Swatches", swatches);
-		RacerProbe.Log.Clear();
-		Listen(ColorIndicator.ON_COLOR_UPDATE, "colour");
+		Probe.Log.Clear();
+		Probe.On(ColorIndicator.ON_COLOR_UPDATE, "colour");
 		swatches.gameObject.SetActive(true);
 		indicator.gameObject.SetActive(true);
 		Host.Step(2);
@@ -121,16 +106,16 @@ public class RacerTests : GameTest
 
 		Host.Tap(GameObject.Find("Swatch Item 1"));
 		Assert.Equal(Hair, sprite.color);
-		Assert.Equal(new[] { "colour" + Color.black, "colour" + Hair }, RacerProbe.Log);
+		Assert.Equal(new[] { "colour" + Color.black, "colour" + Hair }, Probe.Log);
 	}
 
 	[Fact]
 	public void TheListShowsARowPerRacerAndChoosingAnotherSelectsIt()
 	{
 		Restart();
-		PlayerService.CreateNewPlayer("Ann", "Bo", Country.Spain, Skin(), Cols());
+		New("Ann", "Bo", Country.Spain);
 		int ann = PlayerModel.id;
-		PlayerService.CreateNewPlayer("Cy", "Di", Country.Italy, Skin(), Cols());
+		New("Cy", "Di", Country.Italy);
 		Input();
 		Make<SceneManager>().gameObject.SetActive(true);
 
@@ -199,16 +184,16 @@ public class RacerTests : GameTest
 		PlayerService.SelectPlayer(id);
 		var worn = new List<YakSkinItem> { YakSkinItem.PlayerHat_Tiara, YakSkinItem.PlayerHat_Cowboy };
 		PlayerModel.UpdateSkin(worn, 0);
-		RacerProbe.Log.Clear();
-		Listen(PlayerService.ON_PLAYER_UPDATE_START, "start");
-		Listen(PlayerService.ON_PLAYER_UPDATED, "updated");
+		Probe.Log.Clear();
+		Probe.On(PlayerService.ON_PLAYER_UPDATE_START, "start");
+		Probe.On(PlayerService.ON_PLAYER_UPDATED, "updated");
 		PlayerService.SavePlayerData(id, false);
 		Host.StepSeconds(0.5f);
-		Assert.Empty(RacerProbe.Log);
+		Assert.Empty(Probe.Log);
 
 		PlayerService.SavePlayerData(id, true);
-		Assert.True(Host.StepUntil(() => RacerProbe.Log.Count == 2, 10f));
-		Assert.Equal(new[] { "start", "updatedTrue" }, RacerProbe.Log);
+		Assert.True(Host.StepUntil(() => Probe.Log.Count == 2, 10f));
+		Assert.Equal(new[] { "start", "updatedTrue" }, Probe.Log);
 
 		Restart(true);
 		PlayerService.GetPlayers(new List<int> { id });
@@ -216,11 +201,11 @@ public class RacerTests : GameTest
 		Assert.Equal(worn, PlayerService.GetSkin(id));
 
 		// Not registered yet: stored locally only, and the market may still leave.
-		PlayerService.CreateNewPlayer("Hal", "Yak", Country.France, Skin(), Cols());
-		RacerProbe.Log.Clear();
+		New("Hal", "Yak", Country.France);
+		Probe.Log.Clear();
 		PlayerService.SavePlayerData(PlayerModel.id, true);
-		Assert.True(Host.StepUntil(() => RacerProbe.Log.Count == 2, 10f));
-		Assert.Equal(new[] { "start", "updatedTrue" }, RacerProbe.Log);
+		Assert.True(Host.StepUntil(() => Probe.Log.Count == 2, 10f));
+		Assert.Equal(new[] { "start", "updatedTrue" }, Probe.Log);
 	}
 
 	[Fact]
@@ -229,13 +214,13 @@ public class RacerTests : GameTest
 		Restart();
 		int ann = Register("Ann"), ben = Register("Ben");
 		Restart(true);
-		RacerProbe.Log.Clear();
-		Listen(PlayerService.ON_PLAYER_REQUEST_QUEUE_STARTED, "started");
-		Listen(PlayerService.ON_PLAYER_REQUEST_QUEUE_COMPLETED, "completed");
+		Probe.Log.Clear();
+		Probe.On(PlayerService.ON_PLAYER_REQUEST_QUEUE_STARTED, "started");
+		Probe.On(PlayerService.ON_PLAYER_REQUEST_QUEUE_COMPLETED, "completed");
 		PlayerService.GetPlayers(new List<int> { ann, ben, 999999 });
-		Assert.True(Host.StepUntil(() => RacerProbe.Log.Count == 2, 10f));
+		Assert.True(Host.StepUntil(() => Probe.Log.Count == 2, 10f));
 		Host.Step(5);
-		Assert.Equal(new[] { "started", "completed" }, RacerProbe.Log);
+		Assert.Equal(new[] { "started", "completed" }, Probe.Log);
 		Assert.True(PlayerService.isCached(ann) && PlayerService.isCached(ben));
 		Assert.False(PlayerService.isCached(999999));
 		Assert.Equal(("Ben", "Yak", Country.Norway), (PlayerService.GetRiderName(ben), PlayerService.GetYakName(ben), PlayerService.GetNationality(ben)));
@@ -247,12 +232,12 @@ public class RacerTests : GameTest
 	public void CoinsSkinCostAndRecords()
 	{
 		Restart();
-		PlayerService.CreateNewPlayer("Ivy", "Jo", Country.Mongolia, Skin(), Cols());
-		RacerProbe.Log.Clear();
-		Listen(PlayerModel.ON_COINS_INCREASED, "coins");
+		New("Ivy", "Jo", Country.Mongolia);
+		Probe.Log.Clear();
+		Probe.On(PlayerModel.ON_COINS_INCREASED, "coins");
 		PlayerModel.AddCoins(50);
 		PlayerModel.AddCoins(25);
-		Assert.Equal(new[] { "coins50", "coins25" }, RacerProbe.Log);
+		Assert.Equal(new[] { "coins50", "coins25" }, Probe.Log);
 
 		PlayerModel.UpdateSkin(new List<YakSkinItem> { YakSkinItem.PlayerHead_Default, YakSkinItem.PlayerHat_Tiara }, 30);
 		Assert.Equal(45, PlayerModel.coins);

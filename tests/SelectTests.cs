@@ -17,9 +17,7 @@ public class SelectTests : GameTest
 	{
 		Boot();
 		Loading.isShowing = false;
-		var c = Color.white;
-		PlayerService.CreateNewPlayer("Ann", "Bo", Country.Spain, new List<YakSkinItem>(), new Dictionary<YakSkinItemClass, Color> {
-			[YakSkinItemClass.PlayerHair] = c, [YakSkinItemClass.PlayerSkin] = c, [YakSkinItemClass.YakFur] = c, [YakSkinItemClass.YakBones] = c });
+		NewRacer("Ann", "Bo");
 		PlayerModel.HasSetNewRecord(Mountain.Tutorial, 40f);
 		PlayerModel.HasSetNewRecord(Mountain.Eagle, 50f);
 		PlayerModel.HasSetNewRecord(Mountain.Elk, 0.02f);

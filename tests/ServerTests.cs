@@ -2,25 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 public class ServerTests : GameTest
 {
-	class Catch : MonoBehaviour
-	{
-		public List<object> Got = new List<object>();
-		void On(object v) { Got.Add(v); }
-	}
-
-	static List<object> Listen(Signal s)
-	{
-		var c = new GameObject("Catch").AddComponent<Catch>();
-		s.Add(c.gameObject, "On");
-		return c.Got;
-	}
-
 	static tk2dTextMesh MakeLoading()
 	{
 		var l = Make<Loading>();
@@ -40,18 +26,11 @@ public class ServerTests : GameTest
 		return rec;
 	}
 
-	/// <summary>Steps frames in real time: compression runs on its own threads.</summary>
-	static void Until(Func<bool> done)
-	{
-		for(var end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(1)) Host.Step();
-		Assert.True(done());
-	}
-
 	static string Str(Snapshot s) => $"{s.time} {s.posX} {s.posY} {s.rotation} {s.timeScale} {s.spineAnimation}";
 
-	public static void Upload(int id, Mountain m, float time, float[] xs = null)
+	internal static void Upload(int id, Mountain m, float time, float[] xs = null)
 	{
-		var up = Listen(GhostService.ON_GHOST_UPLOADED);
+		var up = Probe.On(GhostService.ON_GHOST_UPLOADED).Got;
 		GhostService.SaveGhost(id, World.Sand, m, Recording(xs ?? new[] { 1f, 1f, 2f }), time);
 		Until(() => up.Count == 1);
 		Assert.Equal(true, up[0]);
@@ -69,7 +48,7 @@ public class ServerTests : GameTest
 		Upload(9001, Mountain.Scorpion, 1.5f);
 		Upload(9002, Mountain.Scorpion, 2.5f);
 
-		var rank = Listen(LeaderboardService.ON_RANK_FETCHED);
+		var rank = Probe.On(LeaderboardService.ON_RANK_FETCHED).Got;
 		LeaderboardService.GetRank(2f, Mountain.Scorpion, 9001);
 		Assert.True(Loading.isShowing);
 		Assert.Equal("Fetching Rank", text.text);
@@ -78,7 +57,7 @@ public class ServerTests : GameTest
 		Assert.False(Loading.isShowing);
 		Assert.Equal(new Vector3(5, 7, 0), text.transform.parent.localPosition);
 
-		var records = Listen(LeaderboardService.ON_RECORDS_FETCHED);
+		var records = Probe.On(LeaderboardService.ON_RECORDS_FETCHED).Got;
 		LeaderboardService.GetRecords(Mountain.Scorpion, 2f, 9001);
 		Assert.Equal("Fetching Records", text.text);
 		Until(() => records.Count == 1);
@@ -100,8 +79,8 @@ public class ServerTests : GameTest
 	{
 		Make<LeaderboardService>().gameObject.SetActive(true);
 		MakeLoading();
-		var rankFail = Listen(LeaderboardService.ON_RANK_FETCH_FAIL);
-		var recordsFail = Listen(LeaderboardService.ON_RECORDS_FETCH_FAIL);
+		var rankFail = Probe.On(LeaderboardService.ON_RANK_FETCH_FAIL).Got;
+		var recordsFail = Probe.On(LeaderboardService.ON_RECORDS_FETCH_FAIL).Got;
 		using(ServerDown())
 		{
 			LeaderboardService.GetRank(2f, Mountain.Scorpion, 1);
@@ -111,7 +90,7 @@ public class ServerTests : GameTest
 		Assert.Equal(-1, rankFail[0]);
 		Assert.False(Loading.isShowing);
 
-		var records = Listen(LeaderboardService.ON_RECORDS_FETCHED);
+		var records = Probe.On(LeaderboardService.ON_RECORDS_FETCHED).Got;
 		LeaderboardService.GetRecords(Mountain.Scorpion, 2f, 1);
 		Assert.True(Loading.isShowing);
 		LeaderboardService.CancelCalls();
@@ -136,12 +115,12 @@ public class ServerTests : GameTest
 		finally { Server.Log = null; }
 		Assert.Equal(new[] { "POST /saveghosttph.php", "POST /saveflagbearer.php" }, paths);
 
-		var up = Listen(GhostService.ON_GHOST_UPLOADED);
+		var up = Probe.On(GhostService.ON_GHOST_UPLOADED).Got;
 		GhostService.SaveGhost(9102, World.Sand, Mountain.Spider, Recording(1f), float.NaN);
 		Until(() => up.Count == 1);
 		Assert.Equal(false, up[0]);
 
-		var done = Listen(GhostService.ON_ALL_GHOSTS_DOWNLOADED);
+		var done = Probe.On(GhostService.ON_ALL_GHOSTS_DOWNLOADED).Got;
 		GhostService.AddPlayersToRace(new List<int> { 9101, -2 });
 		GhostService.GetGhosts();
 		Until(() => done.Count == 1);
@@ -179,7 +158,7 @@ public class ServerTests : GameTest
 		Assert.All(rivals, id => Assert.True(PlayerService.isCached(id)));
 
 		// A later mountain's load keeps the earlier one.
-		var loaded = Listen(FlagBearerModel.ON_LOAD_END);
+		var loaded = Probe.On(FlagBearerModel.ON_LOAD_END).Got;
 		FlagBearerModel.Load(Mountain.Owl);
 		Until(() => loaded.Count == 1);
 		Assert.True(FlagBearerModel.HasLoadedData(Mountain.Owl) && FlagBearerModel.HasLoadedData(Mountain.Elk));

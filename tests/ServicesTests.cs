@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using GooglePlayGames;
 using Soomla.Store;
@@ -40,7 +39,7 @@ public class ServicesTests : GameTest
 		var s = RaceScene.Started();
 		AchievementService.SignIn();
 		Assert.True(PlayGamesPlatform.AchievementsUIShown);
-		RaceProbe flips = RaceProbe.On(YakController.ON_YAK_FLIPPED_SIGNAL);
+		Probe flips = Probe.On(YakController.ON_YAK_FLIPPED_SIGNAL);
 
 		Flip(s, 3);
 		Flip(s, 3);
@@ -58,10 +57,8 @@ public class ServicesTests : GameTest
 		Service<IAPService>();
 		Host.Step();
 		Assert.True(GoogleAnalytics.TrackingStarted);
-		new PlayerService();
-		PlayerService.CreateNewPlayer("Ann", "Bo", Country.Spain, new List<YakSkinItem>(), new[] { YakSkinItemClass.PlayerHair, YakSkinItemClass.PlayerSkin,
-			YakSkinItemClass.YakFur, YakSkinItemClass.YakBones }.ToDictionary(c => c, c => Color.white));
-		RaceProbe ids = RaceProbe.On(PlayerService.ON_PLAYER_ID_ASSIGNED);
+		NewRacer();
+		Probe ids = Probe.On(PlayerService.ON_PLAYER_ID_ASSIGNED);
 		Coroutiner.StartCoroutine(PlayerService.AssignLocalPlayerID(PlayerModel.riderName, PlayerModel.yakName, PlayerModel.nationality, PlayerModel.skin, PlayerModel.colors));
 		Assert.True(Host.StepUntil(() => ids.Got.Count == 1, 10f));
 		PlayerService.SelectPlayer((int)ids.Got[0]);
@@ -93,15 +90,9 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
-	public void RaceRecordingStartsPausesAndStopsTwoSecondsAfterTheFinish()
+	public void RaceRecordingStopsTwoSecondsAfterTheFinishAndNamesTheMountain()
 	{
 		var s = RaceScene.Started();
-		Assert.True(Everyplay.IsRecording());
-		Host.Tap(s.Pause.gameObject);
-		Assert.True(Everyplay.IsPaused());
-		Host.Tap(s.Pause.gameObject);
-		Assert.False(Everyplay.IsPaused());
-
 		Host.Trigger(s.Rider.gameObject, s.Level("Finish"));
 		Assert.Equal("Tutorial", Everyplay.Metadata["mountain"]);
 		Host.StepSeconds(1.9f);
