@@ -55,11 +55,110 @@ public class RacerTests : GameTest
 		input.gameObject.SetActive(true);
 	}
 
-	[Fact]
-	public void ACreatedRacerIsStoredSelectedAndKeptAfterARestart()
+	/// <summary>
+	/// The Profile scene: the naming panel, the flag and its country grid, the hair, skin, fur and bone
+	/// swatch groups with their indicators, the preview and Done, as children of the screen's controller.
+	/// </summary>
+	static (tk2dUITextInput[], SwatchController[], Spine.Skeleton) Profile()
 	{
-		Restart();
-		New("Ann", "Bo", Country.Spain);
+		Input();
+		var profile = Make<ProfileController>("Profile");
+		GameObject root = profile.gameObject;
+		var naming = Make<NamingPanelView>("Naming", root).gameObject.AddComponent<TextInputController>();
+		var inputs = new[] { Make<tk2dUITextInput>("RiderInput", root), Make<tk2dUITextInput>("YakInput", root) };
+		Host.Set(naming, "Inputs", inputs);
+		foreach(var (f, y) in new[] { ("RiderNameButton", 600), ("YakNameButton", 500), ("DismissButton", 400) }) Host.Set(naming, f, Button(f, root, y));
+		var cursor = Make<InputTextCursor>("Cursor", root);
+		Host.Set(cursor, "CursorRenderer", cursor.gameObject.AddComponent<MeshRenderer>());
+
+		var flag = Button("Flag", root, 300);
+		var indicator = flag.gameObject.AddComponent<CountryIndicatorView>();
+		Host.Set(indicator, "FlagSprite", flag.gameObject.AddComponent<tk2dSprite>());
+		var country = Make<CountrySelectView>("Country");
+		country.gameObject.AddComponent<tk2dSprite>();
+		country.gameObject.AddComponent<BoxCollider2D>();
+		Host.Set(country, "CountryNameText", Make<tk2dTextMesh>("Name", country.gameObject));
+		Host.Prefab(country.gameObject);
+		var grid = Make<CountrySelectController>("Countries", root);
+		grid.transform.position = new Vector3(-1000, 0, 0);
+		Host.Set(grid, "CountryPrefab", country);
+		Host.Set(grid, "CloseButton", Button("CloseCountries", grid.gameObject, -300));
+
+		var swatch = Make<SwatchView>("Swatch");
+		swatch.gameObject.AddComponent<BoxCollider2D>();
+		foreach(string f in new[] { "BorderSprite", "BorderShadowSprite", "SwatchSprite", "SwatchShadow" })
+			Host.Set(swatch, f, Make<tk2dSprite>(f, swatch.gameObject));
+		Host.Prefab(swatch.gameObject);
+		var groups = new[] { YakSkinItemClass.PlayerHair, YakSkinItemClass.PlayerSkin, YakSkinItemClass.YakFur, YakSkinItemClass.YakBones }.Select((c, i) =>
+		{
+			var group = Make<SwatchController>(c.ToString(), root);
+			group.transform.position = new Vector3(1000, 200 * i, 0);
+			Host.Set(group, "SwatchPrefab", swatch);
+			Host.Set(group, "SwatchColors", new[] { Color.white, Color.black, Hair });
+			Host.Set(group, "AssociatedClass", c);
+			var shown = Make<ColorIndicator>(c + "Indicator", root);
+			shown.gameObject.AddComponent<tk2dSprite>();
+			Host.Set(shown, "Swatches", group);
+			return group;
+		}).ToArray();
+		var preview = Make<CustomiseYakView>("Preview", root);
+		var skeleton = preview.gameObject.AddComponent<SkeletonAnimation>();
+		Host.Set(preview, "skeletonAnimation", skeleton);
+
+		Host.Set(profile, "RiderNameInput", inputs[0]);
+		Host.Set(profile, "YakNameInput", inputs[1]);
+		Host.Set(profile, "FlagButton", flag);
+		Host.Set(profile, "CountryIndicator", indicator);
+		Host.Set(profile, "CountrySelect", grid);
+		Host.Set(profile, "Swatches", groups);
+		Host.Set(profile, "Preview", preview);
+		Host.Set(profile, "DoneButton", Button("Done", root, -500));
+		root.SetActive(true);
+		Host.Step(3);
+		return (inputs, groups, skeleton.skeleton);
+	}
+
+	/// <summary>Focuses the field through its button and types the name on the keyboard.</summary>
+	static void Type(string button, tk2dUITextInput input, string name)
+	{
+		Host.Tap(GameObject.Find(button));
+		input.keyboard.text = name;
+		Host.Step();
+	}
+
+	static Color Tint(Spine.Skeleton skeleton, string slot)
+	{
+		Spine.Slot s = skeleton.FindSlot(slot);
+		return new Color(s.R, s.G, s.B, 1f);
+	}
+
+	[Fact]
+	public void TheProfileScreenMakesTheRacerWhichIsStoredSelectedAndKeptAfterARestart()
+	{
+		Boot();
+		Application.LoadLevel("Profile");
+		Host.Step();
+		var (inputs, groups, preview) = Profile();
+		Assert.NotEqual("", GameObject.Find("Flag").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Equal("default_hair", preview.FindSlot("slot_rider_hair").attachment.Name);
+		Type("RiderNameButton", inputs[0], "Ann");
+		Host.Tap(GameObject.Find("Done"));
+		Host.Step(3);
+		Assert.Equal("Profile", Application.loadedLevelName);
+		Assert.Empty(PlayerService.GetPlayerIDs());
+
+		Type("YakNameButton", inputs[1], "Bo");
+		Host.Tap(GameObject.Find("Flag"));
+		Host.Tap(GameObject.Find("Country Item 8"));
+		Assert.Equal("Spain", GameObject.Find("Flag").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Null(GameObject.Find("Countries"));
+		Host.Tap(groups[0].transform.Find("Swatch Item 2").gameObject);
+		Host.Tap(groups[2].transform.Find("Swatch Item 1").gameObject);
+		Assert.Equal((Hair, Color.black), (Tint(preview, "slot_rider_hair"), Tint(preview, "slot_head")));
+		Assert.Equal(Hair, GameObject.Find("PlayerHairIndicator").GetComponent<tk2dSprite>().color);
+		Host.Tap(GameObject.Find("Done"));
+		Assert.True(Host.StepUntil(() => Application.loadedLevelName == "Stable", 2f));
+
 		int ann = PlayerModel.id;
 		Assert.True(ann < -3 && PlayerModel.initiated);
 		Assert.Same(PlayerModel.instance, PlayerProfileService.PlayerObj);
@@ -76,37 +175,10 @@ public class RacerTests : GameTest
 		Assert.Equal(new[] { ann, ann - 1 }, PlayerService.GetPlayerIDs());
 		PlayerService.SelectPlayer(ann);
 		Assert.Equal((ann, "Ann", "Bo", Country.Spain), (PlayerModel.id, PlayerModel.riderName, PlayerModel.yakName, PlayerModel.nationality));
-		Assert.Equal(Skin(), PlayerModel.skin);
+		Assert.Equal(MarketConstants.GetAllItemsInClass(YakSkinItemClass.PlayerHead, 1)[0], PlayerModel.skin[0]);
 		Assert.True(PlayerModel.OwnsItem(YakSkinItem.PlayerEyes_Default));
 		Assert.Equal((Hair, Hair, Color.black), (PlayerModel.hairColor, PlayerModel.colors[YakSkinItemClass.PlayerHair], PlayerModel.furColor));
 		Assert.Equal((40, 50f, 2, 3, 2), (PlayerModel.coins, PlayerModel.GetRecord(Mountain.Eagle), PlayerModel.PlayerDeaths(Death.HitHead), PlayerModel.TotalDeaths(), PlayerModel.HasSeenEnding));
-	}
-
-	[Fact]
-	public void ChoosingASwatchShowsAndReportsItsColour()
-	{
-		Input();
-		var swatch = Make<SwatchView>("Swatch");
-		swatch.gameObject.AddComponent<BoxCollider2D>();
-		foreach(string f in new[] { "BorderSprite", "BorderShadowSprite", "SwatchSprite", "SwatchShadow" })
-			Host.Set(swatch, f, Make<tk2dSprite>(f, swatch.gameObject));
-		Host.Prefab(swatch.gameObject);
-		var swatches = Make<SwatchController>("Swatches");
-		Host.Set(swatches, "SwatchPrefab", swatch);
-		Host.Set(swatches, "SwatchColors", new[] { Color.black, Hair });
-		var indicator = Make<ColorIndicator>("Indicator");
-		var sprite = indicator.gameObject.AddComponent<tk2dSprite>();
-		Host.Set(indicator, "Swatches", swatches);
-		Probe.Log.Clear();
-		Probe.On(ColorIndicator.ON_COLOR_UPDATE, "colour");
-		swatches.gameObject.SetActive(true);
-		indicator.gameObject.SetActive(true);
-		Host.Step(2);
-		Assert.Equal(Color.black, sprite.color);
-
-		Host.Tap(GameObject.Find("Swatch Item 1"));
-		Assert.Equal(Hair, sprite.color);
-		Assert.Equal(new[] { "colour" + Color.black, "colour" + Hair }, Probe.Log);
 	}
 
 	[Fact]

@@ -141,14 +141,17 @@ public class tk2dUIScrollableArea : MonoBehaviour
 /// <summary>A scrollbar, only switched on and off.</summary>
 public class tk2dUIScrollbar : MonoBehaviour { }
 
-/// <summary>A text field: focus opens the device keyboard, unfocus closes it.</summary>
+/// <summary>A text field: focus opens the device keyboard on its text, unfocus closes it; the open keyboard fills the text.</summary>
 public class tk2dUITextInput : MonoBehaviour
 {
 	public TouchScreenKeyboard keyboard;
+	public string text = "";
 
 	public void SetFocus(bool focus)
 	{
-		if (focus && keyboard == null) keyboard = new TouchScreenKeyboard();
+		if (focus && keyboard == null) keyboard = new TouchScreenKeyboard { text = text };
 		else if (!focus && keyboard != null) { keyboard.active = false; keyboard = null; }
 	}
+
+	void Update() { if (keyboard != null) text = keyboard.text; }
 }
