@@ -57,8 +57,6 @@ public class LeaderboardService : MonoBehaviour
 
 	public static void GetFriendsRecords( World w, Mountain m, List<string> friendIDs )
 	{
-		ON_RECORDS_FETCH_START.Dispatch();
-		
 		_instance.StartCoroutine( GetFBRecordsFromServer( w, m, friendIDs ) );
 	}
 	

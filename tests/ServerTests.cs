@@ -47,15 +47,20 @@ public class ServerTests : GameTest
 		var text = MakeLoading();
 		Upload(9001, Mountain.Scorpion, 1.5f);
 		Upload(9002, Mountain.Scorpion, 2.5f);
+		Upload(-3, Mountain.Scorpion, 1f);
 
+		// As the finish panel asks: the racer's own best and the flag bearers are left out; an empty board ranks first.
 		var rank = Probe.On(LeaderboardService.ON_RANK_FETCHED).Got;
-		LeaderboardService.GetRank(2f, Mountain.Scorpion, 9001);
+		LeaderboardService.GetRank(3f, Mountain.Scorpion, 9002);
 		Assert.True(Loading.isShowing);
 		Assert.Equal("Fetching Rank", text.text);
 		Until(() => rank.Count == 1);
 		Assert.Equal(2, ((Rank)rank[0]).rank);
 		Assert.False(Loading.isShowing);
 		Assert.Equal(new Vector3(5, 7, 0), text.transform.parent.localPosition);
+		LeaderboardService.GetRank(3f, Mountain.Jackal, 9002);
+		Until(() => rank.Count == 2);
+		Assert.Equal(1, ((Rank)rank[1]).rank);
 
 		var records = Probe.On(LeaderboardService.ON_RECORDS_FETCHED).Got;
 		LeaderboardService.GetRecords(Mountain.Scorpion, 2f, 9001);
@@ -64,14 +69,14 @@ public class ServerTests : GameTest
 		var rows = ((JSONObject)records[0]).list.ToDictionary(r => r.GetField("id").str, r => r.GetField("rank").str);
 		Assert.Equal("1", rows["9001"]);
 		Assert.Equal("2", rows["9002"]);
+		Assert.Equal(2, rows.Count);
 
 		PlayerModel.id = 9002;
 		LeaderboardService.GetFriendsRecords(World.Sand, Mountain.Scorpion, new List<string> { "nobody" });
-		Assert.True(Loading.isShowing);
+		Assert.False(Loading.isShowing);
 		Until(() => records.Count == 2);
 		var mine = Assert.Single((List<Record>)records[1]);
 		Assert.Equal((9002, 2.5f, 2), (mine.id, mine.time, mine.rank));
-		Assert.False(Loading.isShowing);
 	}
 
 	[Fact]
@@ -130,13 +135,25 @@ public class ServerTests : GameTest
 		Assert.Equal(Recording(4, 5).Values.Select(Str), ghosts[-2].snapshots.Values.Select(Str));
 	}
 
+	/// <summary>
+	/// The racer (registered, its best on the board), a flag bearer's upload and two other racers on Elk;
+	/// the Leaderboard scene as the game loads it.
+	/// </summary>
 	[Fact]
-	public void PreRaceLoadsFlagBearersRivalsAndGhostsThenPlays()
+	public void LeaderboardNamesTheRivalsAndPreRaceLoadsFlagBearersLooksAndGhostsThenPlays()
 	{
 		Boot();
 		SetStatic(typeof(FlagBearerLoader), "FlagBearers", null);
 		SetStatic(typeof(FlagBearerModel), "FlagBearers", null);
 		ProgressModel.CurrentMountain = Mountain.Elk;
+		NewRacer();
+		var me = Probe.On(PlayerService.ON_PLAYER_ID_ASSIGNED).Got;
+		Coroutiner.StartCoroutine(PlayerService.AssignLocalPlayerID(PlayerModel.riderName, PlayerModel.yakName, PlayerModel.nationality, PlayerModel.skin, PlayerModel.colors));
+		Until(() => me.Count == 1);
+		PlayerService.SelectPlayer((int)me[0]);
+		PlayerModel.HasSetNewRecord(Mountain.Elk, 41f);
+		Upload(PlayerModel.id, Mountain.Elk, 41f);
+		Upload(-1, Mountain.Elk, 31f);
 		var rivals = new List<int>();
 		for(int i = 0; i < 2; i++)
 		{
@@ -145,17 +162,42 @@ public class ServerTests : GameTest
 			var www = new WWW(Constants.SERVER + "createplayer.php", form);
 			Until(() => www.isDone);
 			rivals.Add(int.Parse(www.text));
-			Upload(rivals[i], Mountain.Elk, 40f + i);
+			Upload(rivals[i], Mountain.Elk, 40f + i * 2);
 		}
-		GhostService.AddPlayersToRace(rivals);
+		tk2dTextMesh message = null;
+		int plays = 0;
+		Host.LevelLoaded = level =>
+		{
+			plays += level == "Play" ? 1 : 0;
+			if(level != "Leaderboard") return;
+			var board = Make<LeaderboardController>();
+			var modal = Make<GhostLoadingModalController>("Modal", board.gameObject);
+			Host.Set(modal, "LoadingMessage", message = Make<tk2dTextMesh>("Message", modal.gameObject));
+			Host.Set(board, "LoadingModal", modal);
+			Host.Set(board, "PreRace", Make<PreRaceController>());
+			board.gameObject.SetActive(true);
+		};
 
-		Make<PreRaceController>().gameObject.SetActive(true);
-		Until(() => Application.loadedLevelName == "Play");
+		SceneManager.ChangeScene("Leaderboard");
+		Until(() => message != null && message.text != "");
+		Assert.Equal("Feeding / Watering Yaks...", message.text);
+		Assert.Equal(rivals, GhostService.GetRacePlayers.OrderBy(id => id));
+		Until(() => plays == 1);
+		Assert.Equal("Herding Yaks...", message.text);
 		var gold = FlagBearerModel.GetFlagBearerData(Mountain.Elk, Medal.Gold);
 		Assert.Equal((-1, 31.2805f), (gold.id, gold.snapshots.Keys.Max()));
 		Assert.Equal(-3, FlagBearerModel.GetFlagBearerData(Mountain.Elk, Medal.Bronze).id);
 		Assert.Equal(rivals, GhostService.LoadedGhosts.Select(g => g.id).OrderBy(id => id));
 		Assert.All(rivals, id => Assert.True(PlayerService.isCached(id)));
+
+		// With the server down, the race has the flag bearers alone.
+		using(ServerDown())
+		{
+			SceneManager.ChangeScene("Leaderboard");
+			Until(() => plays == 2);
+		}
+		Assert.Empty(GhostService.GetRacePlayers);
+		Assert.Empty(GhostService.LoadedGhosts);
 
 		// A later mountain's load keeps the earlier one.
 		var loaded = Probe.On(FlagBearerModel.ON_LOAD_END).Got;

@@ -142,18 +142,18 @@ namespace GameServer
 			return "success";
 		}
 
-		/// <summary>The mountain's best times, sorted ascending (ties by id).</summary>
+		/// <summary>The mountain's racers' best times (flag bearers' negative ids left off), sorted ascending (ties by id).</summary>
 		List<(int id, float t)> Board(Dictionary<string, string> f)
 		{
 			Int(f, "mountain", out int m);
-			return ghosts.Where(g => g.Key.m == m).Select(g => (g.Key.id, g.Value.t)).OrderBy(e => e.t).ThenBy(e => e.id).ToList();
+			return ghosts.Where(g => g.Key.m == m && g.Key.id >= 0).Select(g => (g.Key.id, g.Value.t)).OrderBy(e => e.t).ThenBy(e => e.id).ToList();
 		}
 
 		string Rank(Dictionary<string, string> f)
 		{
-			var b = Board(f);
-			if (b.Count == 0 || !Float(f, "record", out float r)) return "-1";
-			return (b.Count(e => e.t < r) + 1).ToString(Inv);
+			if (!Float(f, "record", out float r)) return "-1";
+			Int(f, "id", out int id);
+			return (Board(f).Count(e => e.t < r && e.id != id) + 1).ToString(Inv);
 		}
 
 		string Records(Dictionary<string, string> f)
