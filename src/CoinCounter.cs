@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Counts the level's coins and the race's collected ones (two a coin while the Doubler is active),
-/// puts them in the racer's purse with the Coins power-up's reward, and sends the Stats at the finish.
+/// Counts the level's coins and the race's collected ones, puts them in the racer's purse (two a coin
+/// while the Doubler is active) with the Coins power-up's reward, and sends the Stats at the finish.
 /// </summary>
 public class CoinCounter : MonoBehaviour
 {
@@ -31,9 +31,8 @@ public class CoinCounter : MonoBehaviour
 
 	void OnCoinCollected()
 	{
-		int coins = PlayerPowerupController.ActivePowerup == PowerupType.Doubler ? 2 : 1;
-		_stats.collected += coins;
-		PlayerModel.AddCoins(coins);
+		_stats.collected++;
+		PlayerModel.AddCoins(PlayerPowerupController.ActivePowerup == PowerupType.Doubler ? 2 : 1);
 	}
 
 	void OnPowerupActivated(PowerupType type)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using Holoville.HOTween ;
 
@@ -72,6 +73,7 @@ public class FinishPanelController : MonoBehaviour {
 		NextMountainButton.ON_CLICK.Add( gameObject, "OnNextMountain"); 
 		LevelSelectButton.ON_CLICK.Add( gameObject, "OnLevelSelect"); 
 		MarketButton.ON_CLICK.Add (gameObject, "OnMarketButton");
+		ON_GAME_COMPLETE.Add( gameObject, "OnGameComplete" );
 
 		NextMountainButton.isEnabled = false;
 	}
@@ -91,6 +93,19 @@ public class FinishPanelController : MonoBehaviour {
 				rend.enabled = value;
 			}
 		}
+	}
+
+	/// <summary>
+	/// The ending follows once the panel has been seen; the record upload runs on the Coroutiner and
+	/// goes on.
+	/// </summary>
+	void OnGameComplete () {
+		StartCoroutine( ShowEnding() ) ;
+	}
+
+	IEnumerator ShowEnding () {
+		yield return new WaitForSeconds( 5f ) ;
+		SceneManager.ChangeScene( "GameComplete" ) ;
 	}
 
 	void OnMarketButton () {

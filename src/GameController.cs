@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Runs the race: it starts when the count-in completes, takes the rider off on a death and puts it
-/// back on a tap where it last stood on the ground, and ends at the finish.
+/// Runs the race: it dresses the rider, starts when the count-in completes, takes the rider off on a
+/// death and puts it back on a tap where it last touched down, and ends at the finish.
 /// </summary>
 public class GameController : MonoBehaviour
 {
@@ -27,7 +27,12 @@ public class GameController : MonoBehaviour
 
 		CountIn.OnCountInCompleteSignal.Add(gameObject, "OnCountInComplete");
 		ON_DEATH_SIGNAL.Add(gameObject, "OnPlayerDeath");
-		Player.OnYakPositionUpdateSignal.Add(gameObject, "OnYakPositionUpdate");
+		Player.OnYakGroundedSignal.Add(gameObject, "OnYakGrounded");
+	}
+
+	void Start()
+	{
+		Player.GetComponentInChildren<SpineSkinController>().ApplySkin(PlayerModel.skin, PlayerModel.hairColor, PlayerModel.skinColor, PlayerModel.furColor, PlayerModel.boneColor);
 	}
 
 	void OnCountInComplete()
@@ -36,9 +41,9 @@ public class GameController : MonoBehaviour
 		ON_GAME_START_SIGNAL.Dispatch();
 	}
 
-	void OnYakPositionUpdate(Vector3 position)
+	void OnYakGrounded(bool grounded)
 	{
-		if(Player.IsGrounded) _spawnPosition = position;
+		if(grounded) _spawnPosition = Player.transform.position;
 	}
 
 	/// <summary>

@@ -20,6 +20,7 @@ public class StartSequence : MonoBehaviour {
 	}
 
 	void Start(){
+		SkinCharacters(ProgressModel.CurrentWorld);
 		CountInAnimation.UpdateState("idle", true);
 		GateAnimation.UpdateState("idleclosed", true);
 	}

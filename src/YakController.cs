@@ -29,6 +29,7 @@ public class YakController : MonoBehaviour
 	private PlayerPhysicsController _physics;
 	private Stats _stats = new Stats();
 	private bool _isDead;
+	private int _objectTouchFrame;
 
 	void Awake()
 	{
@@ -38,6 +39,7 @@ public class YakController : MonoBehaviour
 		_physics.OnYakChargeSignal.Add(gameObject, "OnYakCharge");
 		_physics.OnYakAirDriftSignal.Add(gameObject, "OnYakAirDrift");
 
+		InputManager.ON_OBJECT_TOUCH_START.Add(gameObject, "OnObjectTouchStart");
 		InputManager.ON_TOUCH_START.Add(gameObject, "OnTouchStart");
 		InputManager.ON_TOUCH_END.Add(gameObject, "OnTouchEnd");
 		GameController.ON_DEATH_SIGNAL.Add(gameObject, "OnPlayerDeath");
@@ -45,12 +47,20 @@ public class YakController : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A button's touch starts on it in the same frame, before the touch itself.
+	/// </summary>
+	void OnObjectTouchStart()
+	{
+		_objectTouchFrame = Time.frameCount;
+	}
+
+	/// <summary>
 	/// With a charge a touch dashes; otherwise it jumps on the ground and steers toward its side of
-	/// the screen in the air.
+	/// the screen in the air. A touch on a button or while paused is not the rider's.
 	/// </summary>
 	void OnTouchStart()
 	{
-		if(!GameController.IsPlaying || _isDead) return;
+		if(!GameController.IsPlaying || _isDead || _objectTouchFrame == Time.frameCount || Time.timeScale == 0) return;
 
 		if(Charge.ChargeEnabled)
 		{

@@ -20,7 +20,7 @@ public class FinishTests : GameTest
 		h.SetActive(false);
 		Make<LeaderboardService>("Leaderboard", h);
 		Make<CoinCounter>("Coins", h);
-		Make<PositionalCounter>("Place", h);
+		PickupTests.Place(h);
 		Make<tk2dTextMesh>("Time", h).gameObject.AddComponent<FinishTimeView>();
 		PickupTests.Parts<FinishPanelController>(h);
 		h.SetActive(true);
@@ -145,10 +145,14 @@ public class FinishTests : GameTest
 	}
 
 	[Fact]
-	public void TheEndingWaitsPansRollsTheCreditsWithConfettiMusicAndDancersAndSkipGoesToMountainSelect()
+	public void AFinishThatCompletesTheGameLoadsTheEndingWhichWaitsPansRollsTheCreditsWithConfettiMusicAndDancersAndSkipGoesToMountainSelect()
 	{
-		PlayerModel.HasSeenEnding = 3;
-		Make<SceneManager>().gameObject.SetActive(true);
+		Scene();
+		foreach(Mountain m in System.Enum.GetValues(typeof(Mountain))) PlayerModel.HasSetNewRecord(m, FlagBearerModel.GetFlagBearerTime(m, Medal.Gold));
+		Race(0.5f, 0);
+		Host.StepSeconds(3f);
+		Assert.True(Text("ThisRaceTimeValue").GetComponent<Renderer>().enabled);
+		Assert.True(Host.StepUntil(() => Application.loadedLevelName == "GameComplete", 3f));
 		var h = new GameObject("GameComplete");
 		h.SetActive(false);
 		var input = Make<InputManager>("Input", h);
@@ -169,7 +173,7 @@ public class FinishTests : GameTest
 		Assert.True(Host.StepUntil(() => confetti[0].isPlaying, 1.5f));
 		Assert.True(confetti[1].isPlaying && cam.position.y <= 0);
 		AudioSource[] sound = GameObject.Find("Sound").GetComponents<AudioSource>();
-		Assert.Equal("BalloonPopAlt", sound[0].oneShots[0].name);
+		Assert.Equal("BalloonPopAlt", sound[0].oneShots[^1].name);
 		Assert.False(sound[1].isPlaying);
 
 		Host.StepSeconds(2.1f);

@@ -133,7 +133,8 @@ public class MarketTests : ShopTest
 	{
 		Boot();
 		int id = Racer(3000);
-		AchievementService.SignIn();
+		ServicesTests.SignInOnStable();
+		Application.LoadLevel("Market");
 		string loaded = null;
 		Host.LevelLoaded = level => loaded = level;
 		Market();

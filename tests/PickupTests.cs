@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -126,7 +127,7 @@ public class PickupTests : GameTest
 		S.Root.AddComponent<CoinCounter>();
 		Powerups();
 		CoinCollectable coin = Pickup<CoinCollectable>(0);
-		Probe ended = Probe.On(PlayerPowerupController.ON_POWERUP_DEACTIVATED);
+		Probe ended = Probe.On(PlayerPowerupController.ON_POWERUP_DEACTIVATED), stats = Probe.On(CoinCounter.ON_COIN_STATS_UPDATED);
 		SpinTo(PowerupType.FreeSpin);
 		Assert.True(SpinText.enabled && Wheel.isKinematic);
 		Activate(PowerupType.Doubler);
@@ -144,6 +145,9 @@ public class PickupTests : GameTest
 		Assert.False(PButton.transform.parent.gameObject.activeSelf);
 		Host.Tap(Spin.gameObject);
 		Assert.Equal(0f, Wheel.angularVelocity);
+		Host.Trigger(S.Rider.gameObject, S.Level("Finish"));
+		var st = (CoinCounter.Stats)Assert.Single(stats.Got);
+		Assert.Equal((1, 1), (st.collected, st.total));
 	}
 
 	[Fact]
@@ -215,6 +219,20 @@ public class PickupTests : GameTest
 		return c;
 	}
 
+	/// <summary>The finish place's counter with its heads' prefab and their container ("Heads").</summary>
+	public static PositionalCounter Place(GameObject h)
+	{
+		var head = Make<PositionalBubbleHead>("Head");
+		head.gameObject.AddComponent<tk2dSprite>();
+		Host.Set(head, "SpineHead", Make<SkeletonAnimation>("Face", head.gameObject).gameObject.AddComponent<SpineSkinController>());
+		Host.Set(head, "MedalController", Parts<PositionalBubbleMedal>(head.gameObject));
+		var place = Make<PositionalCounter>("Place", h);
+		Host.Set(place, "HeadPrefab", Host.Prefab(head.gameObject).GetComponent<PositionalBubbleHead>());
+		var heads = new GameObject("Heads").transform;
+		heads.parent = place.transform;
+		return Host.Set(place, "HeadContainer", heads);
+	}
+
 	[Fact]
 	public void ARecordRunSavesAndUploadsItsGhostAndASlowerOneDoesNotWithTheirPlacesAmongTheGhosts()
 	{
@@ -224,6 +242,7 @@ public class PickupTests : GameTest
 		Until(() => loaded.Got.Count == 1);
 		new GhostService();
 		Probe record = null, place = null;
+		Transform heads = null;
 		tk2dTextMesh message = null;
 		SkeletonAnimation spine = null;
 		// The finish panel listens first: it stores the new best before the ghosts hear of the finish.
@@ -240,8 +259,8 @@ public class PickupTests : GameTest
 			var prefab = Make<SpineSkinController>("Ghost");
 			prefab.gameObject.AddComponent<SkeletonAnimation>();
 			var ghosts = Host.Set(Part<GhostController>(h, "Ghosts"), "GhostPrefab", Host.Prefab(prefab.gameObject));
-			Host.Set(ghosts, "PlayerSpine", spine = S.Add<SkeletonAnimation>("Spine", S.Rider.gameObject));
-			Part<PositionalCounter>(h, "Place");
+			Host.Set(ghosts, "PlayerSpine", spine = S.RiderSpine);
+			heads = Place(h).transform.Find("Heads");
 			h.SetActive(true);
 			record = Probe.On(GhostController.ON_NEW_RECORD_SET);
 			place = Probe.On(PositionalCounter.ON_FINISH_POSITION_UPDATED);
@@ -282,6 +301,8 @@ public class PickupTests : GameTest
 		Host.Trigger(S.Rider.gameObject, S.Level("Finish"));
 		Assert.Equal(false, Assert.Single(record.Got));
 		Assert.Equal(3, Assert.Single(place.Got));
+		// The own ghost, the gold post, the rider, the silver and bronze posts.
+		Assert.Equal(new[] { id, -1, id, -2, -3 }, heads.GetComponentsInChildren<PositionalBubbleHead>().Select(b => b.id));
 		Assert.StartsWith("You finished", message.text);
 	}
 }

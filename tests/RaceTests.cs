@@ -10,7 +10,7 @@ public class RaceScene
 	public GameObject Root = new GameObject("Play");
 	public PlayerPhysicsController Rider;
 	public DeathAnimationController Crash;
-	public SkeletonAnimation CountInMan, Gate, Grassman, Text;
+	public SkeletonAnimation CountInMan, Gate, Grassman, Text, RiderSpine;
 	public Renderer Overlay, Hint, Flash;
 	public Transform Top, Bottom;
 	public PauseButton Pause;
@@ -43,6 +43,7 @@ public class RaceScene
 	{
 		var s = Add<SkeletonAnimation>(name);
 		s.gameObject.AddComponent<SpineAnimationController>();
+		s.gameObject.AddComponent<SpineSkinController>();
 		return s;
 	}
 
@@ -80,6 +81,8 @@ public class RaceScene
 		Host.Set(r.AddComponent<YakController>(), "HeadCheck", Point(r, "HeadCheck", 25));
 		Host.Set(Rider, "GroundCheck", Point(r, "GroundCheck", -25));
 		Host.Set(Rider, "wheels", new[] { Add<Rigidbody2D>("Wheel", r), Add<Rigidbody2D>("Wheel", r) });
+		RiderSpine = Add<SkeletonAnimation>("Spine", r);
+		RiderSpine.gameObject.AddComponent<SpineSkinController>();
 		Host.Set(Rider, "FrontWheelJoint", r.AddComponent<WheelJoint2D>());
 		Host.Set(Rider, "RearWheelJoint", r.AddComponent<WheelJoint2D>());
 
@@ -102,6 +105,8 @@ public class RaceScene
 		Gate = Spine("Gate");
 		Host.Set(start, "CountInAnimation", CountInMan.GetComponent<SpineAnimationController>());
 		Host.Set(start, "GateAnimation", Gate.GetComponent<SpineAnimationController>());
+		Host.Set(start, "ManSkinController", CountInMan.GetComponent<SpineSkinController>());
+		Host.Set(start, "GateManSkinController", Gate.GetComponent<SpineSkinController>());
 		Grassman = Spine("Grassman");
 		Grassman.gameObject.AddComponent<CountinGrassman>();
 
@@ -142,7 +147,8 @@ public class RaceScene
 
 	public Collider2D Level(string name) { return GameObject.Find(name).GetComponent<Collider2D>(); }
 
-	public void Touch(float x, TouchPhase phase, float y = 384)
+	/// <summary>A touch, by default in the sky: on no object, so it is the rider's.</summary>
+	public void Touch(float x, TouchPhase phase, float y = 600)
 	{
 		Host.Touch(new Vector2(x, y), phase);
 		Host.Step();
@@ -158,11 +164,14 @@ public class RaceScene
 public class RaceTests : GameTest
 {
 	[Fact]
-	public void LoadedLevelCountsInThenStartsTheRace()
+	public void LoadedLevelDressesTheRiderSkinsTheWorldsMenCountsInThenStartsTheRace()
 	{
 		GameController.IsPlaying = GameController.HasFinished = true;
 		var s = new RaceScene();
+		NewRacer(skin: new() { YakSkinItem.PlayerHead_Mohawk }, hair: Color.black);
 		Host.Step();
+		Spine.Slot hair = s.RiderSpine.skeleton.FindSlot("slot_rider_hair");
+		Assert.Equal(("mohawk_hair", 0f, "grass", "grass"), (hair.attachment.Name, hair.R, s.CountInMan.skeleton.SkinName, s.Gate.skeleton.SkinName));
 
 		Assert.Equal(-10f, GameObject.Find("GrassBackground(Clone)").transform.position.z);
 		Assert.Equal("countdown", s.CountInMan.AnimationName);
@@ -219,18 +228,21 @@ public class RaceTests : GameTest
 	}
 
 	[Fact]
-	public void BreakableHeadAndDeathpointKillAndATapRespawnsWhereTheRiderLastStood()
+	public void BreakableHeadAndDeathpointKillAndATapRespawnsWhereTheRiderLastTouchedDown()
 	{
 		var s = RaceScene.Started();
 		Probe stats = Probe.On(YakController.ON_STATS_UPDATED);
-		s.Rider.transform.position = new Vector3(100, 30, 0);
-		Host.Step();
+		foreach(var (x, y) in new[] { (50, 500), (100, 30), (200, 30) })
+		{
+			s.Rider.transform.position = new Vector3(x, y, 0);
+			Host.Step();
+		}
 
 		Host.Trigger(GameObject.Find("Box"), s.Rider.GetComponent<Collider2D>());
 		Assert.True(s.Overlay.enabled);
 		Assert.Equal(-100000f, s.Rider.transform.position.y);
 		Assert.True(s.Crash.rider.GetComponent<Renderer>().enabled);
-		Assert.Equal(100f, s.Crash.rider.transform.position.x);
+		Assert.Equal(200f, s.Crash.rider.transform.position.x);
 		s.Touch(512, TouchPhase.Ended);
 		Assert.True(s.Overlay.enabled);
 		s.Tap();
@@ -256,10 +268,10 @@ public class RaceTests : GameTest
 	}
 
 	[Fact]
-	public void FinishGivesTheTimeWithoutPausesAndMovesTheUIOff()
+	public void FinishGivesTheTimeWithoutPausesAndMovesTheUIOffAndPauseTapsAreNoJumps()
 	{
 		var s = RaceScene.Started();
-		Probe time = Probe.On(Timer.OnTimerFinishSignal);
+		Probe time = Probe.On(Timer.OnTimerFinishSignal), stats = Probe.On(YakController.ON_STATS_UPDATED);
 		Host.StepSeconds(1f);
 		Host.Tap(s.Pause.gameObject);
 		Assert.Equal(0f, Time.timeScale);
@@ -274,6 +286,7 @@ public class RaceTests : GameTest
 		Host.Trigger(s.Rider.gameObject, s.Level("Finish"));
 		float t = (float)Assert.Single(time.Got);
 		Assert.InRange(t, 1.5f, 1.6f);
+		Assert.Equal(0, ((YakController.Stats)Assert.Single(stats.Got)).jumps);
 		Assert.Equal(Helpers.FormatTimeStamp(t), Everyplay.Metadata["time"]);
 		Assert.True(GameController.HasFinished);
 		Assert.False(GameController.IsPlaying);

@@ -32,13 +32,32 @@ public class ServicesTests : GameTest
 		Host.Step();
 	}
 
-	[Fact]
-	public void FlipsReportEachAchievementOnceAndFiveTurnsNothing()
+	/// <summary>Loads "Stable" and taps its achievements button: the racer signs in.</summary>
+	internal static void SignInOnStable()
 	{
-		Service<AchievementService>();
-		var s = RaceScene.Started();
-		AchievementService.SignIn();
+		Application.LoadLevel("Stable");
+		var stable = new GameObject("Stable");
+		stable.SetActive(false);
+		InputManager input = Make<InputManager>("Input", stable);
+		Host.Set(input, "cam", input.gameObject.AddComponent<Camera>());
+		Host.Set(input, "Layer", (LayerMask)(-1));
+		var button = Make<AchievementsButton>("Achievements", stable);
+		button.gameObject.AddComponent<BoxCollider2D>();
+		stable.SetActive(true);
+		Host.Tap(button.gameObject);
 		Assert.True(PlayGamesPlatform.AchievementsUIShown);
+	}
+
+	[Fact]
+	public void FlipsReportEachAchievementOnceOnlyAfterTheStablesButtonSignedInAndFiveTurnsNothing()
+	{
+		Object.DontDestroyOnLoad(Service<AchievementService>().gameObject);
+		var s = RaceScene.Started();
+		Flip(s, 1);
+		Assert.Empty(PlayGamesPlatform.Reports);
+		SignInOnStable();
+		Application.LoadLevel("Play");
+		s = RaceScene.Started();
 		Probe flips = Probe.On(YakController.ON_YAK_FLIPPED_SIGNAL);
 
 		Flip(s, 3);
