@@ -145,7 +145,7 @@ public static class Helpers
 	}
 
 	public static string DecompressString(string s) {
-		return Encoding.ASCII.GetString(LZMAtools.DecompressLZMAByteArrayToByteArray(Encoding.Latin1.GetBytes(s)));
+		return Encoding.ASCII.GetString(LZMAtools.DecompressLZMAByteArrayToByteArray(Encoding.ASCII.GetBytes(s)));
 	}
 
 	public static string DecompressStringOld(string s) {

@@ -9,13 +9,14 @@ public class MarketConstants
 {
 	/// <summary>
 	/// A class, then its slots. The colour classes (PlayerSkin, PlayerHair, YakFur, YakBones) have
-	/// the slots they recolour and no items.
+	/// the slots they recolour and no items; PlayerFace and PlayerHat have no items either (hats are
+	/// sold as hair, the moustache as a facial detail).
 	/// </summary>
 	private static readonly string[] CLASSES =
 	{
 		"PlayerHead slot_rider_hair",
 		"PlayerEyes slot_rider_eye",
-		"PlayerFaceDetail slot_rider_eyebrow",
+		"PlayerFaceDetail slot_rider_eyebrow slot_rider_beard",
 		"PlayerFace slot_rider_beard",
 		"PlayerNose slot_rider_nose",
 		"PlayerHat slot_rider_hat",
@@ -44,17 +45,15 @@ public class MarketConstants
 		"PlayerHead_Default 0 default_hair",
 		"PlayerHead_Mohawk 300 mohawk_hair",
 		"PlayerHead_Ninja 600 ninja_hair",
+		"PlayerHead_Tiara 500 tiara_hair",
+		"PlayerHead_Cowboy 450 cowboy_hair",
 		"PlayerEyes_Default 0 default_eye",
 		"PlayerEyes_Lashes 200 lashes_eye",
-		"PlayerFaceDetail_Default 0 default_eyebrow",
-		"PlayerFaceDetail_Bushy 150 bushy_eyebrow",
-		"PlayerFace_None 0 null",
-		"PlayerFace_Moustache 250 moustache_beard",
+		"PlayerFaceDetail_Default 0 default_eyebrow null",
+		"PlayerFaceDetail_Bushy 150 bushy_eyebrow null",
+		"PlayerFaceDetail_Moustache 250 default_eyebrow moustache_beard",
 		"PlayerNose_Default 0 default_nose",
 		"PlayerNose_Clown 150 clown_nose",
-		"PlayerHat_None 0 null",
-		"PlayerHat_Tiara 500 tiara_hat",
-		"PlayerHat_Cowboy 450 cowboy_hat",
 		"PlayerTop_Default 0 default_top default_bicepcloth default_bicepcloth default_forecloth default_forecloth",
 		"PlayerTop_Ninja 700 ninja_top null null ninja_forecloth ninja_forecloth",
 		"PlayerTop_Suit 900 suit_top suit_bicepcloth suit_bicepcloth suit_forecloth suit_forecloth",

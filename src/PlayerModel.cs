@@ -97,6 +97,7 @@ public class PlayerModel
 		float best = GetRecord(m);
 		if(best != 0f && time >= best) return false;
 
+		_data.RemoveField(m.ToString());
 		_data.AddField(m.ToString(), time);
 		Save();
 		return true;
@@ -113,7 +114,9 @@ public class PlayerModel
 	/// </summary>
 	public static void AddDeath(Death d)
 	{
-		_data.AddField(d.ToString(), PlayerDeaths(d) + 1);
+		int deaths = PlayerDeaths(d) + 1;
+		_data.RemoveField(d.ToString());
+		_data.AddField(d.ToString(), deaths);
 		Save();
 	}
 
@@ -140,6 +143,10 @@ public class PlayerModel
 
 	private static void Save()
 	{
+		foreach(string field in new string[]{ "coins", "ending", "skin", "owned" })
+		{
+			_data.RemoveField(field);
+		}
 		_data.AddField("coins", coins);
 		_data.AddField("ending", HasSeenEnding);
 		_data.AddField("skin", PlayerService.ItemsToString(skin));

@@ -88,6 +88,7 @@ public class PlayerService : PlayerProfileService
 		{
 			JSONObject data = PlayerDatas.GetField(PlayerModel.id.ToString());
 			PlayerDatas.RemoveField(PlayerModel.id.ToString());
+			data.RemoveField("id");
 			data.AddField("id", id);
 			PlayerDatas.AddField(id.ToString(), data);
 			SavePlayerData();

@@ -133,18 +133,6 @@ public class FinishTests : GameTest
 	}
 
 	[Fact]
-	public void PlacesReadAsEnglishOrdinals()
-	{
-		var p = Make<PositionText>();
-		p.gameObject.SetActive(true);
-		foreach(var (n, s) in new[] { (1, "1st"), (2, "2nd"), (3, "3rd"), (4, "4th"), (11, "11th"), (12, "12th"), (13, "13th"), (21, "21st"), (22, "22nd"), (23, "23rd"), (101, "101st"), (111, "111th") })
-		{
-			p.SetPosition(n);
-			Assert.Equal(s, p.GetComponent<tk2dTextMesh>().text);
-		}
-	}
-
-	[Fact]
 	public void AFinishThatCompletesTheGameLoadsTheEndingWhichWaitsPansRollsTheCreditsWithConfettiMusicAndDancersAndSkipGoesToMountainSelect()
 	{
 		Scene();

@@ -67,14 +67,14 @@ public class MarketTests : ShopTest
 	GameObject _rows, _warning;
 	Spine.Skeleton _skeleton;
 
-	/// <summary>The market scene: tabs for three classes, the browser, the list, the buttons.</summary>
+	/// <summary>The market scene: tabs for four classes, the browser, the list, the buttons.</summary>
 	void Market()
 	{
 		GameObject s = Scene();
 		var spine = Make<SpineSkinController>(null, s);
 		_skeleton = spine.gameObject.AddComponent<SkeletonAnimation>().skeleton;
 		var tabs = Make<MarketItemClassSwitchController>(null, s);
-		foreach(YakSkinItemClass c in new[] { PlayerHead, PlayerGear, YakHead })
+		foreach(YakSkinItemClass c in new[] { PlayerHead, PlayerFaceDetail, PlayerGear, YakHead })
 		{
 			var tab = Make<MarketSwitchItem>(null, tabs.gameObject);
 			Host.Set(tab, "id", c);
@@ -132,7 +132,7 @@ public class MarketTests : ShopTest
 	public void BuyingTheListPaysOwnsWearsAndSavesItThenBackLeavesForStable()
 	{
 		Boot();
-		int id = Racer(3000);
+		int id = Racer(3700);
 		ServicesTests.SignInOnStable();
 		Application.LoadLevel("Market");
 		string loaded = null;
@@ -142,13 +142,14 @@ public class MarketTests : ShopTest
 		Tap(_right);
 		Assert.Equal(new[] { "Mohawk", "300", "market_add-btn", "mohawk_hair" }, new[] { _label.text, _price.text, WearSprite(), _skeleton.FindSlot("slot_rider_hair").attachment.Name });
 
-		Tap(_tabs[PlayerGear], _right, _wear, _tabs[YakHead], _right, _wear);
-		Assert.Equal(new[] { "RobotBoots", "Robot", "2500" }, Rows().Append(_total.text));
+		Tap(_tabs[PlayerGear], _right, _wear, _tabs[YakHead], _right, _wear, _tabs[PlayerHead], _left, _wear, _tabs[PlayerFaceDetail], _left, _wear);
+		Assert.Equal(new[] { "Facial Detail", "cowboy_hair", "moustache_beard" }, new[] { _class.text, _skeleton.FindSlot("slot_rider_hair").attachment.Name, _skeleton.FindSlot("slot_rider_beard").attachment.Name });
+		Assert.Equal(new[] { "RobotBoots", "Robot", "Cowboy", "Moustache", "3200" }, Rows().Append(_total.text));
 		Tap(_buy);
 		Assert.Equal((500, true), (PlayerModel.coins, PlayerModel.OwnsItem(PlayerGear_RobotBoots) && PlayerModel.skin.Contains(YakHead_Robot)));
-		Assert.Equal(2, GoogleAnalytics.Hits.Count(h => h.Action == "ProductPurchased"));
-		// RobotSquad and PussInBoots for the new skin, ImpulseBuy for the transaction's total.
-		Assert.Equal(new[] { "ACHIEVEMENT_ID_22", "ACHIEVEMENT_ID_23", "ACHIEVEMENT_ID_25" }, GooglePlayGames.PlayGamesPlatform.Reports.Select(r => r.Id).Order());
+		Assert.Equal(4, GoogleAnalytics.Hits.Count(h => h.Action == "ProductPurchased"));
+		// WildBill, RobotSquad and PussInBoots for the new skin, ImpulseBuy for the transaction's total.
+		Assert.Equal(new[] { "ACHIEVEMENT_ID_18", "ACHIEVEMENT_ID_22", "ACHIEVEMENT_ID_23", "ACHIEVEMENT_ID_25" }, GooglePlayGames.PlayGamesPlatform.Reports.Select(r => r.Id).Order());
 		Assert.True(Rows().Length == 0 && !_buy.isEnabled);
 
 		// The tab opens on the boots worn; the default pair, owned, is worn at once.
@@ -175,7 +176,7 @@ public class MarketTests : ShopTest
 		Market();
 		Assert.False(_buy.isEnabled);
 		Tap(_left);
-		Assert.Equal("Ninja", _label.text);
+		Assert.Equal("Cowboy", _label.text);
 		Tap(_right);
 		Assert.Equal("Default", _label.text);
 

@@ -236,21 +236,28 @@ public class PickupTests : GameTest
 	[Fact]
 	public void ARecordRunSavesAndUploadsItsGhostAndASlowerOneDoesNotWithTheirPlacesAmongTheGhosts()
 	{
-		new FlagBearerModel();
-		var loaded = Probe.On(FlagBearerModel.ON_LOAD_END);
-		FlagBearerModel.Load(Mountain.Tutorial);
-		Until(() => loaded.Got.Count == 1);
-		new GhostService();
+		Boot();
+		ProgressModel.CurrentMountain = Mountain.Tutorial;
+		NewRacer();
+		// Two other racers on the server: both pass x 200 at 0.5 s; they finish at 1 s and 3 s.
+		int fast = ServerTests.Rival(Mountain.Tutorial, 1f, new[] { 0f, 200f, 400f });
+		int slow = ServerTests.Rival(Mountain.Tutorial, 3f, new[] { 0f, 200f, 200f, 200f, 200f, 200f, 200f });
 		Probe record = null, place = null;
 		Transform heads = null;
 		tk2dTextMesh message = null;
 		SkeletonAnimation spine = null;
-		// The finish panel listens first: it stores the new best before the ghosts hear of the finish.
-		void Scene()
+		// From the Leaderboard, whose pre-race loads the rivals' ghosts, to the Play scene, whose racer
+		// is a new one unless the racer is given; the finish panel listens first: it stores the new
+		// best before the ghosts hear of the finish.
+		void Scene(int racer = 0)
 		{
-			SetStatic(typeof(LeaderboardService), "_instance", null);
+			Host.LevelLoaded = level => { if(level == "Leaderboard") ServerTests.LeaderboardScene(); };
+			SceneManager.ChangeScene("Leaderboard");
+			Until(() => Application.loadedLevelName == "Leaderboard");
+			Until(() => Application.loadedLevelName == "Play");
+			S = new RaceScene();
+			if(racer != 0) PlayerService.SelectPlayer(racer);
 			var h = Holder();
-			Part<LeaderboardService>(h, "Leaderboard");
 			Parts<FinishPanelController>(h);
 			var modal = Part<UploadingModal>(h, "Modal");
 			Host.Set(modal, "LoadingMessage", message = Part<tk2dTextMesh>(modal.gameObject, "Message"));
@@ -267,9 +274,6 @@ public class PickupTests : GameTest
 			Assert.True(Host.StepUntil(() => GameController.IsPlaying, 4f));
 		}
 
-		S = new RaceScene();
-		foreach(string run in new[] { "[{'t':0,'x':0,'y':30},{'t':1,'x':400}]", "[{'t':0},{'t':3}]" })
-			GhostService.LoadedGhosts.Add(new GhostData(PlayerModel.id, GhostService.ProcessUncompressedData(run.Replace('\'', '"'))));
 		Scene();
 		Host.StepSeconds(0.5f);
 		Assert.Equal(200f, GameObject.Find("Ghost(Clone)").transform.position.x, 0);
@@ -284,25 +288,17 @@ public class PickupTests : GameTest
 		int id = PlayerModel.id;
 		float best = PlayerModel.GetRecord(Mountain.Tutorial);
 		Assert.Equal(best, PlayerProfileService.GetRecord(id, Mountain.Tutorial));
+		Snapshot end = GhostService.ProcessUncompressedData(PlayerProfileService.GetGhost(id, Mountain.Tutorial).print(false))[best];
+		Assert.Equal((100f, 30f, "ride"), (end.posX, end.posY, end.spineAnimation));
 
-		// The next race loads the uploaded ghost; it runs slower than the gold flag bearer.
-		Application.LoadLevel("Play");
-		GhostService.AddPlayersToRace(new List<int> { id });
-		GhostService.GetGhosts();
-		Until(() => GhostService.LoadedGhosts.Count == 1);
-		S = new RaceScene();
-		PlayerService.SelectPlayer(id);
-		Scene();
-		Host.StepSeconds(1f);
-		GameObject own = GameObject.Find("Ghost(Clone)");
-		Assert.Equal(new Vector3(100, 30, 0), own.transform.position);
-		Assert.Equal("ride", own.GetComponent<SkeletonAnimation>().AnimationName);
-		Host.StepSeconds(47f);
+		// The next race, the racer's own entry left out of its rivals, runs slower than the gold flag bearer.
+		Scene(id);
+		Host.StepSeconds(48f);
 		Host.Trigger(S.Rider.gameObject, S.Level("Finish"));
 		Assert.Equal(false, Assert.Single(record.Got));
-		Assert.Equal(3, Assert.Single(place.Got));
-		// The own ghost, the gold post, the rider, the silver and bronze posts.
-		Assert.Equal(new[] { id, -1, id, -2, -3 }, heads.GetComponentsInChildren<PositionalBubbleHead>().Select(b => b.id));
+		Assert.Equal(4, Assert.Single(place.Got));
+		// The rivals, the gold post, the rider, the silver and bronze posts.
+		Assert.Equal(new[] { fast, slow, -1, id, -2, -3 }, heads.GetComponentsInChildren<PositionalBubbleHead>().Select(b => b.id));
 		Assert.StartsWith("You finished", message.text);
 	}
 }

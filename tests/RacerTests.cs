@@ -162,7 +162,9 @@ public class RacerTests : GameTest
 		int ann = PlayerModel.id;
 		Assert.True(ann < -3 && PlayerModel.initiated);
 		Assert.Same(PlayerModel.instance, PlayerProfileService.PlayerObj);
-		PlayerModel.AddCoins(40);
+		PlayerModel.AddCoins(30);
+		PlayerModel.UpdateSkin(new List<YakSkinItem> { YakSkinItem.PlayerHead_Tiara }, 0);
+		PlayerModel.AddCoins(10);
 		PlayerModel.HasSetNewRecord(Mountain.Eagle, 50f);
 		PlayerModel.AddDeath(Death.HitHead);
 		PlayerModel.AddDeath(Death.HitHead);
@@ -175,8 +177,8 @@ public class RacerTests : GameTest
 		Assert.Equal(new[] { ann, ann - 1 }, PlayerService.GetPlayerIDs());
 		PlayerService.SelectPlayer(ann);
 		Assert.Equal((ann, "Ann", "Bo", Country.Spain), (PlayerModel.id, PlayerModel.riderName, PlayerModel.yakName, PlayerModel.nationality));
-		Assert.Equal(MarketConstants.GetAllItemsInClass(YakSkinItemClass.PlayerHead, 1)[0], PlayerModel.skin[0]);
-		Assert.True(PlayerModel.OwnsItem(YakSkinItem.PlayerEyes_Default));
+		Assert.Equal(new[] { YakSkinItem.PlayerHead_Tiara }, PlayerModel.skin);
+		Assert.True(PlayerModel.OwnsItem(YakSkinItem.PlayerEyes_Default) && PlayerModel.OwnsItem(YakSkinItem.PlayerHead_Tiara));
 		Assert.Equal((Hair, Hair, Color.black), (PlayerModel.hairColor, PlayerModel.colors[YakSkinItemClass.PlayerHair], PlayerModel.furColor));
 		Assert.Equal((40, 50f, 2, 3, 2), (PlayerModel.coins, PlayerModel.GetRecord(Mountain.Eagle), PlayerModel.PlayerDeaths(Death.HitHead), PlayerModel.TotalDeaths(), PlayerModel.HasSeenEnding));
 	}
@@ -254,7 +256,7 @@ public class RacerTests : GameTest
 		Restart();
 		int id = Register("Gil");
 		PlayerService.SelectPlayer(id);
-		var worn = new List<YakSkinItem> { YakSkinItem.PlayerHat_Tiara, YakSkinItem.PlayerHat_Cowboy };
+		var worn = new List<YakSkinItem> { YakSkinItem.PlayerHead_Tiara, YakSkinItem.PlayerHead_Cowboy };
 		PlayerModel.UpdateSkin(worn, 0);
 		Probe.Log.Clear();
 		Probe.On(PlayerService.ON_PLAYER_UPDATE_START, "start");
@@ -311,10 +313,10 @@ public class RacerTests : GameTest
 		PlayerModel.AddCoins(25);
 		Assert.Equal(new[] { "coins50", "coins25" }, Probe.Log);
 
-		PlayerModel.UpdateSkin(new List<YakSkinItem> { YakSkinItem.PlayerHead_Default, YakSkinItem.PlayerHat_Tiara }, 30);
+		PlayerModel.UpdateSkin(new List<YakSkinItem> { YakSkinItem.PlayerHead_Default, YakSkinItem.PlayerHead_Tiara }, 30);
 		Assert.Equal(45, PlayerModel.coins);
-		Assert.True(PlayerModel.OwnsItem(YakSkinItem.PlayerHat_Tiara) && PlayerModel.OwnsItem(YakSkinItem.PlayerEyes_Default) && !PlayerModel.OwnsItem(YakSkinItem.PlayerHat_Cowboy));
-		Assert.Equal(new[] { YakSkinItem.PlayerHead_Default, YakSkinItem.PlayerHat_Tiara }, PlayerModel.skin);
+		Assert.True(PlayerModel.OwnsItem(YakSkinItem.PlayerHead_Tiara) && PlayerModel.OwnsItem(YakSkinItem.PlayerEyes_Default) && !PlayerModel.OwnsItem(YakSkinItem.PlayerHead_Cowboy));
+		Assert.Equal(new[] { YakSkinItem.PlayerHead_Default, YakSkinItem.PlayerHead_Tiara }, PlayerModel.skin);
 
 		Assert.Equal(0f, PlayerModel.GetRecord(Mountain.Elk));
 		Assert.Equal(new[] { true, false, false }, new[] { 50f, 55f, 50f }.Select(t => PlayerModel.HasSetNewRecord(Mountain.Elk, t)));

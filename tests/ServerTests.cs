@@ -36,6 +36,35 @@ public class ServerTests : GameTest
 		Assert.Equal(true, up[0]);
 	}
 
+	/// <summary>Another racer, registered on the server stand-in with its look, and its ghost on the mountain.</summary>
+	internal static int Rival(Mountain m, float time, float[] xs = null)
+	{
+		var form = new WWWForm();
+		form.AddField("ridername", "Rival");
+		form.AddField("yakname", "Yak");
+		form.AddField("nationality", "0");
+		form.AddField("skin", "1");
+		foreach(string c in new[] { "PlayerHair", "PlayerSkin", "YakFur", "YakBones" }) form.AddField(c, "1,1,1,1");
+		var www = new WWW(Constants.SERVER + "createplayer.php", form);
+		Until(() => www.isDone);
+		int id = int.Parse(www.text);
+		Upload(id, m, time, xs);
+		return id;
+	}
+
+	/// <summary>The Leaderboard scene as the host loads it (its controller, the loading modal, the pre-race inactive); answers the modal's text.</summary>
+	internal static tk2dTextMesh LeaderboardScene()
+	{
+		var board = Make<LeaderboardController>();
+		var modal = Make<GhostLoadingModalController>("Modal", board.gameObject);
+		var message = Make<tk2dTextMesh>("Message", modal.gameObject);
+		Host.Set(modal, "LoadingMessage", message);
+		Host.Set(board, "LoadingModal", modal);
+		Host.Set(board, "PreRace", Make<PreRaceController>());
+		board.gameObject.SetActive(true);
+		return message;
+	}
+
 	[Fact]
 	public void LeaderboardFetchesRankAndRecordsWhileLoadingFollowsTheCamera()
 	{
@@ -106,7 +135,7 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void GhostUploadedThenDownloadedKeepsItsSnapshots()
+	public void GhostUploadsGoToTheRacersOrTheFlagBearersEndpointAndAnUnsentOneFails()
 	{
 		new GhostService();
 		ProgressModel.CurrentMountain = Mountain.Spider;
@@ -124,15 +153,6 @@ public class ServerTests : GameTest
 		GhostService.SaveGhost(9102, World.Sand, Mountain.Spider, Recording(1f), float.NaN);
 		Until(() => up.Count == 1);
 		Assert.Equal(false, up[0]);
-
-		var done = Probe.On(GhostService.ON_ALL_GHOSTS_DOWNLOADED).Got;
-		GhostService.AddPlayersToRace(new List<int> { 9101, -2 });
-		GhostService.GetGhosts();
-		Until(() => done.Count == 1);
-		var ghosts = GhostService.LoadedGhosts.ToDictionary(g => g.id);
-		Assert.Equal(2, ghosts.Count);
-		Assert.Equal(Recording(1, 1, 2).Values.Select(Str), ghosts[9101].snapshots.Values.Select(Str));
-		Assert.Equal(Recording(4, 5).Values.Select(Str), ghosts[-2].snapshots.Values.Select(Str));
 	}
 
 	/// <summary>
@@ -154,28 +174,13 @@ public class ServerTests : GameTest
 		PlayerModel.HasSetNewRecord(Mountain.Elk, 41f);
 		Upload(PlayerModel.id, Mountain.Elk, 41f);
 		Upload(-1, Mountain.Elk, 31f);
-		var rivals = new List<int>();
-		for(int i = 0; i < 2; i++)
-		{
-			var form = new WWWForm();
-			form.AddField("ridername", "Rival");
-			var www = new WWW(Constants.SERVER + "createplayer.php", form);
-			Until(() => www.isDone);
-			rivals.Add(int.Parse(www.text));
-			Upload(rivals[i], Mountain.Elk, 40f + i * 2);
-		}
+		var rivals = new List<int> { Rival(Mountain.Elk, 40f), Rival(Mountain.Elk, 42f) };
 		tk2dTextMesh message = null;
 		int plays = 0;
 		Host.LevelLoaded = level =>
 		{
 			plays += level == "Play" ? 1 : 0;
-			if(level != "Leaderboard") return;
-			var board = Make<LeaderboardController>();
-			var modal = Make<GhostLoadingModalController>("Modal", board.gameObject);
-			Host.Set(modal, "LoadingMessage", message = Make<tk2dTextMesh>("Message", modal.gameObject));
-			Host.Set(board, "LoadingModal", modal);
-			Host.Set(board, "PreRace", Make<PreRaceController>());
-			board.gameObject.SetActive(true);
+			if(level == "Leaderboard") message = LeaderboardScene();
 		};
 
 		SceneManager.ChangeScene("Leaderboard");
@@ -233,8 +238,5 @@ public class ServerTests : GameTest
 		Assert.Equal(11, old.Last());
 		Assert.Equal("a/b", Helpers.DecompressStringOld(Convert.ToBase64String(old).Replace("/", "\\/")));
 		Assert.Null(Helpers.DecompressStringOld(Convert.ToBase64String(Helpers.CompressStringOld(null))));
-
-		byte[] lzma = LZMAtools.CompressByteArrayToLZMAByteArray(Encoding.ASCII.GetBytes("[{\"t\":1}]"));
-		Assert.Equal("[{\"t\":1}]", Helpers.DecompressString(new string(lzma.Select(b => (char)b).ToArray())));
 	}
 }

@@ -8,7 +8,8 @@ using Newtonsoft.Json.Linq;
 /// <summary>
 /// A JSON value. Objects and arrays keep their children in <see cref="list"/> (objects also keep
 /// the names in <see cref="keys"/>, same order). Both lists are never null. Text that is not
-/// valid JSON parses as NULL. Adding a field whose name exists replaces the value in place.
+/// valid JSON parses as NULL. Adding a field appends it, beside any of the same name (GetField
+/// reads the first), so a field is replaced by removing it first.
 /// </summary>
 public class JSONObject
 {
@@ -38,7 +39,8 @@ public class JSONObject
 			using (JsonTextReader r = new JsonTextReader(new StringReader(text)))
 			{
 				r.DateParseHandling = DateParseHandling.None;
-				JToken token = JToken.Load(r);
+				// Of two fields of one name the first is kept, the one that GetField reads.
+				JToken token = JToken.Load(r, new JsonLoadSettings { DuplicatePropertyNameHandling = DuplicatePropertyNameHandling.Ignore });
 				while (r.Read())
 					if (r.TokenType != JsonToken.Comment) return; // more text after the value
 				Fill(this, token);
@@ -72,7 +74,7 @@ public class JSONObject
 	public void AddField(string name, string value) { AddField(name, new JSONObject(Type.STRING) { str = value }); }
 	public void AddField(string name, float value) { AddField(name, new JSONObject(Type.NUMBER) { n = value }); }
 
-	/// <summary>Sets a field. A non-object becomes an OBJECT (array items get keys "0", "1", ...).</summary>
+	/// <summary>Appends a field. A non-object becomes an OBJECT (array items get keys "0", "1", ...).</summary>
 	public void AddField(string name, JSONObject value)
 	{
 		if (type != Type.OBJECT)
@@ -82,10 +84,8 @@ public class JSONObject
 			for (int i = 0; i < list.Count; i++) keys.Add(i.ToString(CultureInfo.InvariantCulture));
 			type = Type.OBJECT;
 		}
-		value = value ?? new JSONObject(Type.NULL);
-		int at = keys.IndexOf(name);
-		if (at >= 0) list[at] = value;
-		else { keys.Add(name); list.Add(value); }
+		keys.Add(name);
+		list.Add(value ?? new JSONObject(Type.NULL));
 	}
 
 	/// <summary>The field's value, or null when absent or when this is not an object.</summary>
