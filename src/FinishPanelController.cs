@@ -255,7 +255,7 @@ public class FinishPanelController : MonoBehaviour {
 
 	/// <summary>
 	/// Slower than an existing best shows the rank of the best. Otherwise it fetches the new time's
-	/// rank, then chains to the old best's rank to show how far the player moved.
+	/// rank, then, when there is an old best, chains to its rank to show how far the player moved.
 	/// </summary>
 	private void GetRank ( float time , float best ){
 		if( time > best && best != 0f ){
@@ -286,6 +286,7 @@ public class FinishPanelController : MonoBehaviour {
 		LeaderboardService.ON_RANK_FETCHED.Remove( gameObject , "OnNewRankFetched" ) ;
 		_newRank = newrank.rank ;
 		RankValue.text = _newRank.ToString();
+		if( _previousBest == 0f ) return ;
 		LeaderboardService.ON_RANK_FETCHED.Add( gameObject, "OnOldRecordFetched");
 		LeaderboardService.GetRank( _previousBest , ProgressModel.CurrentMountain , PlayerModel.id );
 	}

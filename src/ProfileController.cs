@@ -74,7 +74,7 @@ public class ProfileController : MonoBehaviour
 
 	/// <summary>
 	/// Names the first of the group's slots that the skin dresses, with what it puts there (else the
-	/// first slot, bare), so the group's colour tints that part.
+	/// first slot, with what the art already draws there), so the group's colour tints that part.
 	/// </summary>
 	private void OnSwatchSelected(SwatchController group)
 	{
@@ -91,7 +91,8 @@ public class ProfileController : MonoBehaviour
 				}
 			}
 		}
-		Preview.UpdateSlot(slots[0].slotName, null);
+		Spine.Attachment drawn = Preview.GetComponentInChildren<SkeletonAnimation>().skeleton.FindSlot(slots[0].slotName).attachment;
+		Preview.UpdateSlot(slots[0].slotName, drawn == null ? null : drawn.Name);
 	}
 
 	private void OnDone()

@@ -58,18 +58,25 @@ public class FinishTests : GameTest
 	[Fact]
 	public void AFirstFinishRegistersTheRacerAndShowsTimesMedalStatsPlaceAndRankThenNextMountain()
 	{
-		Rivals();
+		ServerTests.Upload(9101, Mountain.Tutorial, 0.05f);
+		var achievements = Make<AchievementService>();
+		achievements.gameObject.SetActive(true);
+		Object.DontDestroyOnLoad(achievements.gameObject);
+		ServicesTests.SignInOnStable();
 		Scene();
 		Probe records = Probe.On(FinishPanelController.NEW_RECORD_SET_SIGNAL);
 		Assert.True(PlayerModel.id < 0);
 		Assert.True(Host.StepUntil(() => GameController.IsPlaying, 4f));
 		Host.Trigger(S.Rider.gameObject, S.Level("Deathpoint"));
 		S.Tap();
-		Race(1f, 2);
+		Race(1f, 1);
 
+		// Ranked 2nd, with no earlier best whose rank could be asked: no Horns of Glory.
+		Assert.False(Host.StepUntil(() => Ranks.Got.Count > 1, 1f));
+		Assert.DoesNotContain(GooglePlayGames.PlayGamesPlatform.Reports, r => r.Id == "ACHIEVEMENT_ID_14");
 		Assert.True(PlayerModel.id > 0);
 		Assert.Equal("Rider", PlayerService.GetRiderName(PlayerModel.id));
-		Assert.Equal("3", Text("RankValue").text);
+		Assert.Equal("2", Text("RankValue").text);
 		Assert.Equal(("00:01:03", "00:01:03", "00:00:00"), (Text("Time").text, Text("ThisRaceTimeValue").text, Text("BestRaceTimeValue").text));
 		Assert.Equal(ColorPallette.DARK_GREEN_COLOR, Text("ThisRaceTimeValue").color);
 		Assert.EndsWith("Gold", GameObject.Find("ThisMedal").GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
@@ -81,6 +88,14 @@ public class FinishTests : GameTest
 
 		Leave("NextMountainButton", "Leaderboard", 1);
 		Assert.Equal(Mountain.Eagle, ProgressModel.CurrentMountain);
+
+		// First on the next mountain's empty board: the race scene, built on the first, is set on it.
+		Scene(PlayerModel.id);
+		ProgressModel.CurrentMountain = Mountain.Eagle;
+		Host.Resources["Grass_2"] = Host.Resources["Grass_1"];
+		Race(1f, 1);
+		Assert.Equal("1", Text("RankValue").text);
+		Assert.Contains(GooglePlayGames.PlayGamesPlatform.Reports, r => r.Id == "ACHIEVEMENT_ID_14");
 	}
 
 	[Fact]

@@ -103,6 +103,7 @@ public class RacerTests : GameTest
 		}).ToArray();
 		var preview = Make<CustomiseYakView>("Preview", root);
 		var skeleton = preview.gameObject.AddComponent<SkeletonAnimation>();
+		skeleton.skeleton.SetAttachment("slot_rider_head", "rider_head");
 		Host.Set(preview, "skeletonAnimation", skeleton);
 
 		Host.Set(profile, "RiderNameInput", inputs[0]);
@@ -154,7 +155,9 @@ public class RacerTests : GameTest
 		Assert.Null(GameObject.Find("Countries"));
 		Host.Tap(groups[0].transform.Find("Swatch Item 2").gameObject);
 		Host.Tap(groups[2].transform.Find("Swatch Item 1").gameObject);
-		Assert.Equal((Hair, Color.black), (Tint(preview, "slot_rider_hair"), Tint(preview, "slot_head")));
+		Host.Tap(groups[1].transform.Find("Swatch Item 2").gameObject);
+		Assert.Equal((Hair, Color.black, Hair), (Tint(preview, "slot_rider_hair"), Tint(preview, "slot_head"), Tint(preview, "slot_rider_head")));
+		Assert.Equal("rider_head", preview.FindSlot("slot_rider_head").attachment.Name);
 		Assert.Equal(Hair, GameObject.Find("PlayerHairIndicator").GetComponent<tk2dSprite>().color);
 		Host.Tap(GameObject.Find("Done"));
 		Assert.True(Host.StepUntil(() => Application.loadedLevelName == "Stable", 2f));
