@@ -59,9 +59,7 @@ public class FinishTests : GameTest
 	public void AFirstFinishRegistersTheRacerAndShowsTimesMedalStatsPlaceAndRankThenNextMountain()
 	{
 		ServerTests.Upload(9101, Mountain.Tutorial, 0.05f);
-		var achievements = Make<AchievementService>();
-		achievements.gameObject.SetActive(true);
-		Object.DontDestroyOnLoad(achievements.gameObject);
+		Object.DontDestroyOnLoad(ServicesTests.Service<AchievementService>().gameObject);
 		ServicesTests.SignInOnStable();
 		Scene();
 		Probe records = Probe.On(FinishPanelController.NEW_RECORD_SET_SIGNAL);

@@ -7,7 +7,7 @@ using Xunit;
 
 public class ServicesTests : GameTest
 {
-	static T Service<T>() where T : Component
+	internal static T Service<T>() where T : Component
 	{
 		T s = Make<T>();
 		s.gameObject.SetActive(true);
