@@ -25,7 +25,7 @@ public class AnimatedMedal : MonoBehaviour {
 		// Clip names are built from the enum name, such as "MedalIdle" plus the medal name.
 		_SparkleAnimationName = "Medal" + medal.ToString();
 		_IdleAnimationName = "MedalIdle" + medal.ToString();
-		PlayIdle();
+		if (medal != Medal.None && medal != Medal.Participation) PlayIdle();
 	}
 	
 	public Medal MedalType {
@@ -50,8 +50,9 @@ public class AnimatedMedal : MonoBehaviour {
 	}
 	
 	void Update () {
-		// Sparkles only from the idle clip, so the counter doesn't restart a running sparkle.
-		if (_sparkleCounter > _sparkleTime && _animator.CurrentClip.name == _IdleAnimationName) {
+		// Sparkles only from the idle clip, so the counter doesn't restart a running sparkle; a medal
+		// without clips has none playing.
+		if (_sparkleCounter > _sparkleTime && _animator.CurrentClip != null && _animator.CurrentClip.name == _IdleAnimationName) {
 			PlaySparkle();
 		} else {
 			_sparkleCounter += Time.deltaTime;

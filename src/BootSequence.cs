@@ -27,7 +27,6 @@ public class BootSequence : MonoBehaviour {
 		}
 
 
-		DontDestroyOnLoad(gameObject); 
         // vSync is turned off, otherwise targetFrameRate would be ignored.
         QualitySettings.vSyncCount = 0;
         Application.targetFrameRate = 60;
@@ -36,6 +35,7 @@ public class BootSequence : MonoBehaviour {
         //Skip if Booted
         if(_hasBooted) return;
 
+		DontDestroyOnLoad(gameObject); 
 
 
 		Time.timeScale = 1;

@@ -42,6 +42,7 @@ public class CountrySelectController : MonoBehaviour
 		
 
 			CountrySelectView s = ObjectPool.Spawn<CountrySelectView>(CountryPrefab);
+			s.SetCountry(countries[i]);
 
 			// With 5 columns, item 7 is column 2 of row 1: x is 2 steps across, y one row down.
 			x = (s.width + Padding) * count;
@@ -53,7 +54,6 @@ public class CountrySelectController : MonoBehaviour
 			s.gameObject.transform.parent = gameObject.transform;
 			s.transform.name = "Country Item " + i.ToString();
 
-			s.SetCountry(countries[i]);
 			s.ON_SELECTED.Add(gameObject,"OnCountrySelected");
 
 			_countries.Add(s);

@@ -26,7 +26,7 @@ public class GhostService
 
 	private static List<int> _playersToRace;
 	private static List<GhostData> _ghostDatas;
-	private GhostService _instance;
+	private static GhostService _instance;
 
 	public GhostService()
 	{
@@ -340,7 +340,7 @@ public class GhostService
 		form.AddBinaryData("data", compressor.compressedData, "tmp_name");
 		form.AddField("world", (int)world);
 		form.AddField("mountain", (int)mountain);
-		form.AddField("time", time.ToString());
+		form.AddField("time", time.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		
 		WWW hs_post = new WWW(URL, form);
 		

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 public class LeaderboardService : MonoBehaviour
 {
@@ -90,9 +91,9 @@ public class LeaderboardService : MonoBehaviour
 				foreach( JSONObject obj in records.list )
 				{
 					Record r = new Record(
-						Convert.ToInt16(obj.GetField("id").str),
-						float.Parse(obj.GetField("time").str),
-						Convert.ToInt16(obj.GetField("rank").str),
+						Convert.ToInt32(obj.GetField("id").str),
+						float.Parse(obj.GetField("time").str, CultureInfo.InvariantCulture),
+						Convert.ToInt32(obj.GetField("rank").str),
 						obj.GetField("fbid").str
 						);
 					
@@ -121,7 +122,7 @@ public class LeaderboardService : MonoBehaviour
 	//----------------------------
 	private static IEnumerator GetRankFromServer( float record, Mountain mountain, int id )
 	{
-		string URL = "http://scores.example/getranktph2.php?record=" + record + "&mountain=" + (int)mountain + "&id=" + id;
+		string URL = "http://scores.example/getranktph2.php?record=" + record.ToString(CultureInfo.InvariantCulture) + "&mountain=" + (int)mountain + "&id=" + id;
 				
 		WWW hs_post = new WWW(URL);
 		
@@ -155,6 +156,10 @@ public class LeaderboardService : MonoBehaviour
 		{
 			ON_RANK_FETCHED.Dispatch( new Rank( int.Parse( hs_post.text ), mountain) );
 		}
+		else
+		{
+			ON_RANK_FETCH_FAIL.Dispatch(-1);
+		}
 		
 	}
 	
@@ -166,7 +171,7 @@ public class LeaderboardService : MonoBehaviour
 		
 		_list.Clear();
 		
-		string URL = "http://scores.example/getrecordtph.php?mountain="+(int)mountain+"&record="+record+"&id="+id;
+		string URL = "http://scores.example/getrecordtph.php?mountain="+(int)mountain+"&record="+record.ToString(CultureInfo.InvariantCulture)+"&id="+id;
 		
 		WWW hs_post = new WWW(URL);
 		

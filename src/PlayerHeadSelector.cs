@@ -68,11 +68,11 @@ public class PlayerHeadSelector : MonoBehaviour
 
 	public void HideRank()
 	{
-		RankField.GetComponent<Renderer>().enabled = false;
+		RankField.GetComponent<Renderer>().enabled = RankFieldShadow.GetComponent<Renderer>().enabled = false;
 	}
 
 	public void ShowRank()
 	{
-		RankField.GetComponent<Renderer>().enabled = true;
+		RankField.GetComponent<Renderer>().enabled = RankFieldShadow.GetComponent<Renderer>().enabled = true;
 	}
 }

@@ -131,13 +131,14 @@ public class PlayerPowerupController : MonoBehaviour {
 		} else if ( type == PowerupType.Doubler ) {
 			_powerupTime = DOUBLER_TIME;
 		} else if ( type == PowerupType.Skull ) {
+			_powerupTime = 0.0f;
 			Sound.PlayFX(FX.Skull_Powerup);
 		} else if (type == PowerupType.Coins) {
+			_powerupTime = 0.0f;
 			Sound.PlayLoopedFX(FX.Coin, 0.2f, 20, 0.1f);
 			Activate();
 		} else {
-			// Shield through Doubler set their own duration. Skull keeps whatever duration the
-			// previous selection left, and every other type resets it to 0.
+			// Shield through Doubler set their own duration; every other type has none.
 			_powerupTime = 0.0f;
 		}
 
@@ -158,13 +159,12 @@ public class PlayerPowerupController : MonoBehaviour {
 		
 		float timer = _powerupTime;
 
-		// Counts down by fixedDeltaTime once per frame. Real duration therefore depends on frame
-		// rate relative to the fixed step.
+		// Counts down by each frame's game time, so the duration holds at any frame rate.
 		while(timer >= 0) {
 			// The mask value runs from 100 down to about 0 as the timer drains.
 			Button.UpdateMask( (timer / _powerupTime) * 100f );
 			yield return 0;
-			timer -= Time.fixedDeltaTime;
+			timer -= Time.deltaTime;
 		}
 		
 		Deactivate(Active);

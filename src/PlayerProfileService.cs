@@ -21,7 +21,7 @@ public class PlayerProfileService
 		}
 	}
 	
-	PlayerProfileService _instance;
+	static PlayerProfileService _instance;
 	
 	public PlayerProfileService()
 	{

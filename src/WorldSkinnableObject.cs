@@ -10,10 +10,10 @@ public class WorldSkinnableObject : MonoBehaviour{
 		tk2dSprite[] sprites = GetComponentsInChildren<tk2dSprite>();
 		foreach( tk2dSprite spr in sprites ){
 			string name = spr.CurrentSprite.name ;
-			name = name.Replace( "grass" , string.Empty );
-			name = name.Replace( "snow" , string.Empty );
-			name = name.Replace( "sand" , string.Empty );
-			name = name.Replace( "magma" , string.Empty );
+			if( name.StartsWith( "grass" ) ) name = name.Substring( "grass".Length );
+			if( name.StartsWith( "snow" ) ) name = name.Substring( "snow".Length );
+			if( name.StartsWith( "sand" ) ) name = name.Substring( "sand".Length );
+			if( name.StartsWith( "magma" ) ) name = name.Substring( "magma".Length );
 			name = name.Insert( 0 , ProgressModel.CurrentWorld.ToString().ToLower() );
 			spr.SetSprite( name );
 		}

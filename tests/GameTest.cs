@@ -79,6 +79,8 @@ public abstract class GameTest : IDisposable
 		GoogleAnalytics.Reset();
 		InstagramShare.Reset();
 		SetStatic(typeof(BootSequence), "_hasBooted", false);
+		SetStatic(typeof(PlayerProfileService), "_instance", null);
+		SetStatic(typeof(GhostService), "_instance", null);
 		SetStatic(typeof(PlayerService), "_cache", new System.Collections.Generic.Dictionary<int, JSONObject>());
 		SetStatic(typeof(PlayerService), "_requests", 0);
 	}

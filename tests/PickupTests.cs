@@ -130,11 +130,15 @@ public class PickupTests : GameTest
 		Probe ended = Probe.On(PlayerPowerupController.ON_POWERUP_DEACTIVATED), stats = Probe.On(CoinCounter.ON_COIN_STATS_UPDATED);
 		SpinTo(PowerupType.FreeSpin);
 		Assert.True(SpinText.enabled && Wheel.isKinematic);
+		// The game's 60 frames a second, faster than the fixed step: the power-up still lasts 30 s.
+		Host.FrameTime = 1f / 60;
 		Activate(PowerupType.Doubler);
 		Assert.False(SpinText.enabled);
 		Host.Trigger(coin.gameObject, Rider);
 		Assert.Equal(2, PlayerModel.coins);
-		Host.StepSeconds(30.1f);
+		Host.StepSeconds(29f);
+		Assert.Empty(ended.Got);
+		Host.StepSeconds(1.1f);
 		Assert.Equal(PowerupType.Doubler, Assert.Single(ended.Got));
 		Assert.False(PButton.transform.parent.gameObject.activeSelf);
 

@@ -18,6 +18,7 @@ public class RacerTests : GameTest
 	{
 		if(wipe) File.Delete(PrefsPath);
 		PlayerPrefs.Reload();
+		SetStatic(typeof(PlayerProfileService), "_instance", null);
 		new PlayerService();
 	}
 
