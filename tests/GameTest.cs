@@ -106,6 +106,15 @@ public abstract class GameTest : IDisposable
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>A new start (prefs read again, service built anew); wiped first: another device.</summary>
+	protected void Restart(bool wipe = false)
+	{
+		if(wipe) File.Delete(PrefsPath);
+		PlayerPrefs.Reload();
+		SetStatic(typeof(PlayerProfileService), "_instance", null);
+		new PlayerService();
+	}
+
 	/// <summary>Steps frames with a short real sleep until the condition holds: work on other threads.</summary>
 	protected static void Until(Func<bool> done)
 	{

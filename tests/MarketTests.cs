@@ -163,9 +163,7 @@ public class MarketTests : ShopTest
 		Tap(_back);
 		Assert.True(Host.StepUntil(() => loaded == "Stable", 10f));
 		// A restart finds the racer as bought and worn.
-		PlayerPrefs.Reload();
-		SetStatic(typeof(PlayerProfileService), "_instance", null);
-		new PlayerService();
+		Restart();
 		PlayerService.SelectPlayer(id);
 		Assert.Equal((500, true), (PlayerModel.coins, PlayerModel.OwnsItem(PlayerGear_RobotBoots) && PlayerModel.skin.Contains(YakHead_Robot) && PlayerModel.skin.Contains(PlayerGear_Default)));
 	}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,15 +11,6 @@ public class RacerTests : GameTest
 
 	/// <summary>A new racer in the skin given (else the default head and eyes), black-furred, with the hair colour.</summary>
 	static void New(string rider, string yak, Country country, List<YakSkinItem> skin = null) => NewRacer(rider, yak, country, skin ?? Skin(), Hair, Color.black);
-
-	/// <summary>A new start (prefs read again, service built anew); wiped first: another device.</summary>
-	void Restart(bool wipe = false)
-	{
-		if(wipe) File.Delete(PrefsPath);
-		PlayerPrefs.Reload();
-		SetStatic(typeof(PlayerProfileService), "_instance", null);
-		new PlayerService();
-	}
 
 	/// <summary>Creates a racer and registers it as the finish panel does; answers the id assigned.</summary>
 	static int Register(string rider)
