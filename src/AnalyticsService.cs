@@ -82,12 +82,12 @@ public class AnalyticsService : MonoBehaviour
 			// The stored value is the racer's birth in whole minutes (an int cannot hold DateTime
 			// ticks); -1 means none was saved. Label and value are elapsed minutes, so 2 days gives
 			// 2880.
-			int stk = PlayerPrefs.GetInt("DOB-"+PlayerModel.id, -1);
+			int birthMinutes = PlayerPrefs.GetInt("DOB-"+PlayerModel.id, -1);
 			
-			if(stk != -1)
+			if(birthMinutes != -1)
 			{
 				DateTime now = DateTime.Now;
-				DateTime then = new DateTime(stk * TimeSpan.TicksPerMinute);
+				DateTime then = new DateTime(birthMinutes * TimeSpan.TicksPerMinute);
 				
 				TrackEvent(EventCategory.Monetisation, "TotalDaysToMonetise", Convert.ToSingle(  (now-then).TotalMinutes  ).ToString(), Convert.ToInt32((now-then).TotalMinutes ));
 			}

@@ -44,7 +44,7 @@ public class BankController : MonoBehaviour {
 
 
 		//Add to model
-		int faux = 1;
+		int id = 1;
 
 		BankModel.ClearItems();
 
@@ -55,13 +55,13 @@ public class BankController : MonoBehaviour {
 			MarketItem          marketItem   	= purchaseType.MarketItem;
 
 			BankModel.AddProduct(new BankItem(
-				faux, 
+				id, 
 				marketItem.ProductId, 
 				marketItem.MarketPriceAndCurrency, 
 				((VirtualCurrencyPack)pack).CurrencyAmount
 			));
 
-			faux++;
+			id++;
 			Debug.Log("Market Price: " + marketItem.MarketPriceAndCurrency + " / " + marketItem.MarketCurrencyCode + " / " + marketItem.Price);
 		}
 

@@ -31,7 +31,7 @@ public class CountrySelectController : MonoBehaviour
 		CloseButton.ON_CLICK.Add(gameObject,"OnClose");
 
 		ObjectPool.CreatePool<CountrySelectView>(CountryPrefab);
-		int count = 0;
+		int column = 0;
 
 		float x = 0;
 		float y = 0;
@@ -45,7 +45,7 @@ public class CountrySelectController : MonoBehaviour
 			s.SetCountry(countries[i]);
 
 			// With 5 columns, item 7 is column 2 of row 1: x is 2 steps across, y one row down.
-			x = (s.width + Padding) * count;
+			x = (s.width + Padding) * column;
 
 			// Integer division gives the row; rows go downwards.
 			y = -((s.height + Padding) * Mathf.FloorToInt(i/Columns));
@@ -58,10 +58,10 @@ public class CountrySelectController : MonoBehaviour
 
 			_countries.Add(s);
 
-			count ++;
-			if(count >= Columns)
+			column ++;
+			if(column >= Columns)
 			{
-				count = 0;
+				column = 0;
 			}
 		}
 

@@ -63,11 +63,11 @@ public class CurrencyService : MonoBehaviour
 		}
 		else
 		{
-			JSONObject test = new JSONObject(hs_post.text, false);
+			JSONObject parsed = new JSONObject(hs_post.text, false);
 
 			// A body of "0" or unparsable JSON keeps the local prices. A valid body is stored for
 			// later launches.
-			if(hs_post.text != "0" && test.type != JSONObject.Type.NULL)
+			if(hs_post.text != "0" && parsed.type != JSONObject.Type.NULL)
 			{
 				Debug.Log("Getting Currency from Server");
 				PlayerPrefs.SetString("currency", hs_post.text);

@@ -269,15 +269,15 @@ public class FinishPanelController : MonoBehaviour {
 
 		NextMountainButton.isEnabled = ( ProgressModel.CurrentMountain == Mountain.Rex ) ? false : true ; 
 
-		Medal thisMedal = FlagBearerModel.GetMedalFromTime( ProgressModel.CurrentMountain , _previousBest ) ;
+		Medal previousMedal = FlagBearerModel.GetMedalFromTime( ProgressModel.CurrentMountain , _previousBest ) ;
 		Medal newMedal = FlagBearerModel.GetMedalFromTime( ProgressModel.CurrentMountain , time ) ;
 		// Medal enum order is used as rank, so a higher int means a better medal.
-		if( (int)newMedal > (int)thisMedal ){
+		if( (int)newMedal > (int)previousMedal ){
 			NEW_MEDAL_ACHEIVED.Dispatch( newMedal );
 		}
 		// A previous medal of None means this mountain was not completed before, so this finish
 		// unlocks the next one; Rex is last and unlocks nothing.
-		if( NextMountainButton.isEnabled && thisMedal == Medal.None && ProgressModel.CurrentMountain != Mountain.Rex ){
+		if( NextMountainButton.isEnabled && previousMedal == Medal.None && ProgressModel.CurrentMountain != Mountain.Rex ){
 			NEW_MOUNTAIN_UNLOCKED.Dispatch( ProgressModel.GetNextMountain()  );
 		}
 	}

@@ -27,9 +27,9 @@ public class FlagBearerLoader
 
 		foreach(KeyValuePair<string, string> file in inData)
 		{
-			string[] name = file.Key.Split('_');
-			Mountain m = (Mountain)Enum.Parse(typeof(Mountain), name[0], true);
-			Medal medal = (Medal)Enum.Parse(typeof(Medal), name[1], true);
+			string[] parts = file.Key.Split('_');
+			Mountain m = (Mountain)Enum.Parse(typeof(Mountain), parts[0], true);
+			Medal medal = (Medal)Enum.Parse(typeof(Medal), parts[1], true);
 
 			if(!loaded.ContainsKey(m)) loaded[m] = new Dictionary<Medal, GhostData>();
 

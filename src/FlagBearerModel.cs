@@ -59,19 +59,19 @@ using UnityEngine;
 				strings.Add(asset.name, asset.text);
 			}
 
-			FlagBearerLoader fbl = new FlagBearerLoader();
-			fbl.inData = strings;
-			fbl.Start();
+			FlagBearerLoader loader = new FlagBearerLoader();
+			loader.inData = strings;
+			loader.Start();
 
 			// Listeners of ON_LOAD_END may read the data only after the loader reports done.
-			yield return Coroutiner.StartCoroutine(Process(fbl));
+			yield return Coroutiner.StartCoroutine(Process(loader));
 
 			FlagBearers = FlagBearerLoader.FlagBearers;
 
 			ON_LOAD_END.Dispatch();
 
-			fbl.inData = null;
-			fbl = null;
+			loader.inData = null;
+			loader = null;
 		}
 
 		public static IEnumerator Process(FlagBearerLoader loader)

@@ -166,15 +166,15 @@ public class GhostService
 	/// </summary>
 	static Dictionary<float, Snapshot> Process(string str)
 	{
-		JSONObject j = new JSONObject(str, false);
-		Dictionary<float, Snapshot> sps = new Dictionary<float, Snapshot>();
+		JSONObject json = new JSONObject(str, false);
+		Dictionary<float, Snapshot> snapshots = new Dictionary<float, Snapshot>();
 		float lastX = -999.65f;
 		float lastY = -999.65f;
 		float lastRotation = -999.65f;
 		string lastAnim = "nullnull";
 		float lastTimeScale = -999.65f;
 
-		foreach (JSONObject s in j.list)
+		foreach (JSONObject s in json.list)
 		{
 			Snapshot snap = new Snapshot();
 			
@@ -238,12 +238,12 @@ public class GhostService
 			
 			
 			// Duplicate timestamps keep the first snapshot.
-			if(!sps.ContainsKey(snap.time))
-				sps.Add(snap.time, snap);
+			if(!snapshots.ContainsKey(snap.time))
+				snapshots.Add(snap.time, snap);
 			
 		}
 		
-		return sps;
+		return snapshots;
 	}
 
 	public static void SaveGhost(int playerID, World world, Mountain mountain, Dictionary<float, Snapshot> recording, float time)
@@ -410,7 +410,7 @@ public class GhostService
 	/// </summary>
 	public static JSONObject ProcessGhostData(Dictionary<float, Snapshot> rec)
 	{
-		JSONObject o = new JSONObject(JSONObject.Type.ARRAY);
+		JSONObject frames = new JSONObject(JSONObject.Type.ARRAY);
 
 		float lastX = -999.65f;
 		float lastY = -999.65f;
@@ -420,42 +420,42 @@ public class GhostService
 
 		foreach (Snapshot s in rec.Values) 
 		{
-			JSONObject o2 = new JSONObject(JSONObject.Type.OBJECT);
-			o2.AddField("t", s.time);
+			JSONObject frame = new JSONObject(JSONObject.Type.OBJECT);
+			frame.AddField("t", s.time);
 			
 			if(s.posX != lastX)
 			{
-				o2.AddField("x", s.posX);
+				frame.AddField("x", s.posX);
 				lastX = s.posX;
 			}
 			
 			if(s.posY != lastY)
 			{
-				o2.AddField("y", s.posY);
+				frame.AddField("y", s.posY);
 				lastY = s.posY;
 			}
 			
 			if(s.rotation != lastRotation)
 			{
-				o2.AddField("r", s.rotation);
+				frame.AddField("r", s.rotation);
 				lastRotation = s.rotation;
 			}
 			
 			if(s.spineAnimation != lastAnim)
 			{
-				o2.AddField("s", s.spineAnimation);
+				frame.AddField("s", s.spineAnimation);
 				lastAnim = s.spineAnimation;
 			}
 			
 			if(s.timeScale != lastTimeScale)
 			{
-				o2.AddField("a", s.timeScale);
+				frame.AddField("a", s.timeScale);
 				lastTimeScale = s.timeScale;
 			}
 			
-			o.Add(o2);
+			frames.Add(frame);
 		}
 		
-		return o;
+		return frames;
 	}
 }

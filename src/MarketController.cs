@@ -368,9 +368,9 @@ public class MarketController : MonoBehaviour
 		}
 	}
 
-	private void SetSpineSlotAttachment(YakSkinItemClass yc, YakSkinItem item)
+	private void SetSpineSlotAttachment(YakSkinItemClass itemClass, YakSkinItem item)
 	{
-		List<SkinSlot> slots = MarketConstants.GetClassSlots(yc);
+		List<SkinSlot> slots = MarketConstants.GetClassSlots(itemClass);
 
 		foreach(SkinSlot slot in slots)
 		{

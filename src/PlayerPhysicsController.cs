@@ -457,13 +457,13 @@ public class PlayerPhysicsController : MonoBehaviour {
         set {
             // JointMotor2D is a struct, so it must be copied, modified and assigned back for the
             // change to take effect.
-            var q = FrontWheelJoint.motor;
-            q.motorSpeed = value;
-            FrontWheelJoint.motor = q;
+            var frontMotor = FrontWheelJoint.motor;
+            frontMotor.motorSpeed = value;
+            FrontWheelJoint.motor = frontMotor;
 
-            var p = RearWheelJoint.motor;
-            p.motorSpeed = value;
-            RearWheelJoint.motor = p;
+            var rearMotor = RearWheelJoint.motor;
+            rearMotor.motorSpeed = value;
+            RearWheelJoint.motor = rearMotor;
         }
     }
 }

@@ -6,9 +6,9 @@ public class Rank
 	public int rank;
 	public Mountain mountain;
 
-	public Rank(int Rank, Mountain M)
+	public Rank(int place, Mountain m)
 	{
-		rank = Rank;
-		mountain = M;
+		rank = place;
+		mountain = m;
 	}
 }

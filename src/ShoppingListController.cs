@@ -44,7 +44,7 @@ public class ShoppingListController : MonoBehaviour
 		ObjectPool.CreatePool<ShoppingListItem>(ListItemPrefab);
 	}
 
-	void OnItemDeleted(YakSkinItem mi){ON_ITEM_DELETED.Dispatch(mi);}
+	void OnItemDeleted(YakSkinItem item){ON_ITEM_DELETED.Dispatch(item);}
 
 	public void UpdateCost(int cost)
 	{

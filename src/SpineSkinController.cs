@@ -249,8 +249,8 @@ public void UpdateSlot(string slot, string attachment){
 		}	
 	}
 
-	public void UpdateColor(YakSkinItemClass item, Color color){
-		List<SkinSlot> slots = MarketConstants.GetClassSlots(item);
+	public void UpdateColor(YakSkinItemClass itemClass, Color color){
+		List<SkinSlot> slots = MarketConstants.GetClassSlots(itemClass);
 		foreach(SkinSlot s in slots){
 			if(SpineAnimation.skeleton.FindSlot(s.slotName) != null){
 				SpineAnimation.skeleton.FindSlot(s.slotName).R = color.r;
