@@ -34,7 +34,6 @@ public class ChargeableObject : MonoBehaviour {
 	public void DoImpact () {
 		if( !_impacted ){
 			body.isKinematic = false ;
-			BoxCollider2D[] bc = gameObject.GetComponents<BoxCollider2D>() ;
 			// The layer is changed before the blast so the object stops counting as destructable
 			// while it is being destroyed.
 			gameObject.layer = LayerMask.NameToLayer( "NonDestructable" ) ; 

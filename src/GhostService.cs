@@ -271,8 +271,8 @@ public class GhostService
 		int id = UnityEngine.Random.Range(0, 99999);
 		form.AddField("id", id.ToString());
 		form.AddBinaryData("data", data, "tmp_name", "application/octet-stream");
-		form.AddField("world", (int)1);
-		form.AddField("mountain", (int)1);
+		form.AddField("world", 1);
+		form.AddField("mountain", 1);
 		form.AddField("time", "1");
 		
 		WWW hs_post = new WWW(URL, form);

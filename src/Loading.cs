@@ -183,12 +183,11 @@ public class Loading : MonoBehaviour {
 
 			// Sets the static flag before touching renderers so readers see the new state.
 			isShowing = value;
-			bool show = value;
 
 			Debug.Log("SHOW: "+value);
-			bg.GetComponent<Renderer>().enabled = show;
-			animation.GetComponent<Renderer>().enabled = show;
-			text.GetComponent<Renderer>().enabled = show;
+			bg.GetComponent<Renderer>().enabled = value;
+			animation.GetComponent<Renderer>().enabled = value;
+			text.GetComponent<Renderer>().enabled = value;
 
 			// Resumes a paused animation rather than restarting it from the first frame.
 			if (value)

@@ -16,8 +16,7 @@ public class PlayerProfileService
 	{
 		get
 		{
-			JSONObject obj = new JSONObject();
-			return obj.print(false);
+			return new JSONObject().print(false);
 		}
 	}
 	

@@ -51,8 +51,7 @@ public class PowerupButton : MonoBehaviour {
 	void SkinGraphics(PowerupType type){
 		// Sprite names follow "icons_" plus the lowercased enum name, so Magnet looks for
 		// "icons_magnet".
-		string str = "icons_"+type.ToString().ToLower();
-		ButtonSprite.SetSprite(str);
+		ButtonSprite.SetSprite("icons_"+type.ToString().ToLower());
 		ButtonSprite.GetComponent<Renderer>().enabled = true;
 	}
 	

@@ -35,11 +35,10 @@ public class PowerupSequenceController : MonoBehaviour {
 		get{return Overlay.GetComponent<Renderer>().enabled;}
 		set{
 			Renderer rend = Overlay.GetComponent<Renderer>();
-			bool tf = value;
-			IconSprite.GetComponent<Renderer>().enabled = tf;
-			Lightning.GetComponent<Renderer>().enabled = tf;
-			Explosion.GetComponent<Renderer>().enabled = tf;
-			rend.enabled = tf;
+			IconSprite.GetComponent<Renderer>().enabled = value;
+			Lightning.GetComponent<Renderer>().enabled = value;
+			Explosion.GetComponent<Renderer>().enabled = value;
+			rend.enabled = value;
 		}
 	}
 
