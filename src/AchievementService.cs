@@ -11,7 +11,7 @@ using GooglePlayGames.BasicApi;
 public class AchievementService : MonoBehaviour
 {
 	public static string PlayerAlias = "Logged Out";
-	List<int> _skin = new List<int>();
+	List<YakSkinItem> _skin = new List<YakSkinItem>();
 
 	/// <summary>
 	/// Every Achievements value passed to SubmitAchievement needs an entry here. Otherwise the
@@ -129,25 +129,25 @@ public class AchievementService : MonoBehaviour
 	private void OnSkinUpdated(List<YakSkinItem> skin)
 	{
 		_skin.Clear();
-		foreach (YakSkinItem s in skin) _skin.Add((int)s);
+		foreach (YakSkinItem s in skin) _skin.Add(s);
 
-		if(_skin.Contains(136) && _skin.Contains(126))
+		if(_skin.Contains(YakSkinItem.PlayerTop_Suit) && _skin.Contains(YakSkinItem.PlayerBottom_Suit))
 			SubmitAchievement(Achievements.SuitYourself);
 
-		if(_skin.Contains(108) && _skin.Contains(128))
+		if(_skin.Contains(YakSkinItem.PlayerHead_Cowboy) && _skin.Contains(YakSkinItem.PlayerFaceDetail_Moustache))
 			SubmitAchievement(Achievements.WildBill);
 
-		if(_skin.Contains(129) && _skin.Contains(139) && _skin.Contains(118))
+		if(_skin.Contains(YakSkinItem.PlayerTop_Ninja) && _skin.Contains(YakSkinItem.PlayerBottom_Ninja) && _skin.Contains(YakSkinItem.PlayerHead_Ninja))
 			SubmitAchievement(Achievements.Shinobi);
 
-		if(_skin.Contains(104) && _skin.Contains(41))
+		if(_skin.Contains(YakSkinItem.PlayerHead_Tiara) && _skin.Contains(YakSkinItem.PlayerEyes_Lashes))
 			SubmitAchievement(Achievements.LittlePrincess);
 
 
-		if(_skin.Contains(124) && _skin.Contains(188))
+		if(_skin.Contains(YakSkinItem.PlayerGear_RobotBoots) && _skin.Contains(YakSkinItem.YakHead_Robot))
 			SubmitAchievement(Achievements.RobotSquad);
 
-		if(_skin.Contains(124))
+		if(_skin.Contains(YakSkinItem.PlayerGear_RobotBoots))
 			SubmitAchievement(Achievements.PussInBoots);
 	}
 

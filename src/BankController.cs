@@ -70,7 +70,7 @@ public class BankController : MonoBehaviour {
 		bool noAds = (PlayerPrefs.GetInt("noads") == 1);
 
 		//Recover Non-Consumable items purchases..
-		if( IAPService.OwnsItem("com.lorranor.yak.noads") && !noAds ) {
+		if( IAPService.OwnsItem(GooglePlayProducts.NO_ADS_PRODUCT_ID) && !noAds ) {
 			Debug.Log("Recovering Non-Consumables");
 		
 			PlayerPrefs.SetInt("noads", 1);
@@ -101,7 +101,7 @@ public class BankController : MonoBehaviour {
 
 	void OnPurchaseComplete (string identifier) {
 		//add 'n coins for certain id's
-		if(identifier != "com.lorranor.yak.noads" ) {
+		if(identifier != GooglePlayProducts.NO_ADS_PRODUCT_ID ) {
 			PlayerModel.AddCoins(
 				MarketConstants.GetCurrencies()[identifier].coins
 			);

@@ -38,7 +38,7 @@ public class CoinItemView : MonoBehaviour {
 		CoinsField.text = coins;
 		_identifier = identifier;
 
-		if( identifier == "com.lorranor.yak.noads" ) {
+		if( identifier == GooglePlayProducts.NO_ADS_PRODUCT_ID ) {
 			CoinIcon.enabled = false;
 		}
 

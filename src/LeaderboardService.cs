@@ -66,7 +66,7 @@ public class LeaderboardService : MonoBehaviour
 	{
 		_list.Clear();
 		
-		string URL = "http://scores.example/getfacebookfriends.php";
+		string URL = Constants.SERVER + GET_FB_RECORDS;
 		
 		Debug.Log( "GET FB RECORDS " + string.Join(",", friends.ToArray() ) + " / " + ((int)mountain).ToString() + " / " + ((int)world).ToString() );
 		
@@ -122,7 +122,7 @@ public class LeaderboardService : MonoBehaviour
 	//----------------------------
 	private static IEnumerator GetRankFromServer( float record, Mountain mountain, int id )
 	{
-		string URL = "http://scores.example/getranktph2.php?record=" + record.ToString(CultureInfo.InvariantCulture) + "&mountain=" + (int)mountain + "&id=" + id;
+		string URL = Constants.SERVER + GET_RANK + "?record=" + record.ToString(CultureInfo.InvariantCulture) + "&mountain=" + (int)mountain + "&id=" + id;
 				
 		WWW hs_post = new WWW(URL);
 		
@@ -171,7 +171,7 @@ public class LeaderboardService : MonoBehaviour
 		
 		_list.Clear();
 		
-		string URL = "http://scores.example/getrecordtph.php?mountain="+(int)mountain+"&record="+record.ToString(CultureInfo.InvariantCulture)+"&id="+id;
+		string URL = Constants.SERVER + GET_RECORD + "?mountain="+(int)mountain+"&record="+record.ToString(CultureInfo.InvariantCulture)+"&id="+id;
 		
 		WWW hs_post = new WWW(URL);
 		

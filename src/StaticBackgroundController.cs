@@ -6,8 +6,8 @@ public class StaticBackgroundController : MonoBehaviour {
 
 	void Awake () {
 		bg = GetComponent<tk2dSprite>();
-		// World 0 uses an underscore in its sky sprite name while the others use a hyphen.
-		string suffix = ( (int) ProgressModel.CurrentWorld == 0 ) ? "-level_sky" : "-level-sky" ;
+		// Grass uses an underscore in its sky sprite name while the others use a hyphen.
+		string suffix = ( ProgressModel.CurrentWorld == World.Grass ) ? "-level_sky" : "-level-sky" ;
 		bg.SetSprite( ProgressModel.CurrentWorld.ToString().ToLower() + suffix );
 	}
 }
